@@ -1,0 +1,221 @@
+using System;
+using System.Threading;
+using System.Timers;
+
+using Common;
+using DataTypes;
+
+namespace Navigator
+{
+    /// <summary>
+    /// Runs ProcessObject on its own thread each time the manual-reset event is signalled: once at
+    /// Start, then on every timer tick.
+    /// </summary>
+    public class Handler : Element
+    {
+        private System.Timers.Timer m_Timer;
+        private ManualResetEvent m_Event;
+        /// <summary>
+        /// Milliseconds between timer triggers, read only by Initialize; 0 creates no timer, so the
+        /// work runs once per Start unless SetEvent is called. For example 5000 triggers a run
+        /// every 5 seconds.
+        /// </summary>
+        private double m_TimerInterval;
+        private Thread m_Thread;
+        private string m_ProcessName;
+        protected Manager m_Manager;
+
+        public event UsableEventHandler LogsAdded;
+        public event UsableEventHandler ProcessExitEvent;
+
+        public string ProcessName
+        {
+            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get
+            {
+                return m_ProcessName;
+            }
+            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            set
+            {
+                m_ProcessName = value;
+            }
+        }
+        public double TimerInterval
+        {
+            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            get
+            {
+                return m_TimerInterval;
+            }
+            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+            set
+            {
+                m_TimerInterval = value;
+            }
+        }
+
+        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        protected virtual bool ProcessObject() {
+            return false;
+        }
+
+        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private bool RunOnce() {
+            bool result;
+
+            // The event stays set until ReSetEvent, so a timer tick that arrives while
+            // ProcessObject runs is cleared afterwards and does not cause an extra run.
+            WaitOnEvent();
+            result = ProcessObject();
+            // Raised after every run, whatever ProcessObject returned.
+            ProcessExit(this);
+            ReSetEvent();
+
+            return result;
+        }
+
+        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void ThreadLoop() {
+            // Never returns; the thread ends only when Stop, Start or Dispose aborts it.
+            while (true) {
+                RunOnce();
+            }
+        }
+        
+        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void SetEvent() {
+            m_Event.Set();
+        }
+        
+        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void WaitOnEvent() {
+            m_Event.WaitOne();
+        }
+        
+        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public void ReSetEvent() {
+            m_Event.Reset();
+        }
+
+        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        private void OnTimerElapsed(object sender, ElapsedEventArgs e) {
+            SetEvent();
+        }
+        
+        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        protected void ProcessExit(object sender) {
+            if( ProcessExitEvent != null )
+                ProcessExitEvent(this, new UsableEventArgs(sender));
+        }
+        
+        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        protected void WriteToLog(LogsMessage objLogMessage) {
+            if( LogsAdded != null )
+                LogsAdded(this, new UsableEventArgs(objLogMessage));
+        }
+        
+        /// <summary>
+        /// Raises the same LogsAdded event as WriteToLog, so subscribers cannot tell errors apart
+        /// by event.
+        /// </summary>
+        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        protected void WriteErrorLog(LogsMessage objLogMessage) {
+            if( LogsAdded != null )
+                LogsAdded(this, new UsableEventArgs(objLogMessage));
+        }
+        
+        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public override void Initialize()
+        {
+            // Initialize proceeds only from the STOPPED state and throws otherwise.
+            if( ElementState != COMPONENTSTATE.STOPPED )
+                throw new Exception(ResourceStrings.ResourceStrings.TBvpeCfHS(1122));
+
+            m_Event = new ManualResetEvent(false);
+            m_Thread = new Thread(new ThreadStart(ThreadLoop));
+
+            // Timer.Interval must be positive, so a negative value throws here.
+            if( m_TimerInterval != 0D ) {
+                m_Timer = new System.Timers.Timer();
+                m_Timer.Interval = m_TimerInterval;
+                m_Timer.Elapsed += new ElapsedEventHandler(OnTimerElapsed);
+            }
+
+            base.Initialize();
+        }
+        
+        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public override void Start()
+        {
+            base.Start();
+
+            try {
+                // Abort ends a thread still blocked in WaitOnEvent or running a previous loop, so
+                // a restart does not leave two loops running.
+                if( m_Thread != null )
+                    m_Thread.Abort();
+            }
+            catch (Exception) {
+            }
+            m_Thread = null;
+
+            m_Thread = new Thread(new ThreadStart(ThreadLoop));
+
+            // Signalling before the thread starts makes the first run happen right away instead of
+            // waiting a full interval.
+            SetEvent();
+
+            m_Thread.Start();
+
+            if( m_Timer != null )
+                m_Timer.Start();
+        }
+        
+        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public override void Stop()
+        {
+            base.Stop();
+
+            try {
+                if( m_Thread != null ) {
+                    if( m_Thread.IsAlive )
+                        m_Thread.Abort();
+                }
+            }
+            catch (Exception) {
+                Console.WriteLine("");
+            }
+            m_Thread = null;
+
+            if( m_Timer != null )
+                m_Timer.Stop();
+
+            if( m_Event != null )
+                m_Event.Reset();
+        }
+        
+        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+        public override void Dispose() {
+            // Stops the timer before disposing it so no further ticks signal the event.
+            if( m_Timer != null ) {
+                m_Timer.Stop();
+                m_Timer.Dispose();
+            }
+
+            if( m_Thread != null ) {
+                if( m_Thread.IsAlive ) {
+                    try {
+                        if( m_Thread.IsAlive )
+                            m_Thread.Abort();
+                    }
+                    catch (Exception) {
+                    }
+                }
+                m_Thread = null;
+            }
+
+            base.Dispose();
+        }
+    }
+}
