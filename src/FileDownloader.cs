@@ -20,6 +20,11 @@ namespace Navigator
         public UsableEventHandler ProcessExitEventHandler;
         public UsableEventHandler LogsAddedEventHandler;
 
+        public FileDownloader(Manager manager)
+        {
+            m_Manager = manager;
+        }
+
         public override void Initialize()
         {
             // TimerInterval is assigned before base.Initialize runs, and the same DownloadTimer
@@ -56,7 +61,7 @@ namespace Navigator
             // The list request is one semicolon-joined string: URL;Type;EntityCode;numeric
             // EntityType;InboxDateTicks;trimmed message type;AutoMode as 0 or 1. Each returned
             // entry is read as "ticks|name".
-            iOperationResult = Transceiver.SendReceive(SendReceiveType.FileList, LicenseConstants.Instance.DownloadPortalURL + ";" + "Type" + ";" + LicenseConstants.Instance.EntityCode + ";" +
+            iOperationResult = Transceiver.SendReceive(SendReceiveType.DOWNLOAD_FILE_LIST, LicenseConstants.Instance.DownloadPortalURL + ";" + "Type" + ";" + LicenseConstants.Instance.EntityCode + ";" +
                             (int)LicenseConstants.Instance.EntityType + ";" +
                             Configuration.Instance.InboxDateTicks + ";" +
                             ((string)strMessageType.ToString()).Trim() + ";" +
@@ -89,7 +94,7 @@ namespace Navigator
 
                     // The data request has the same fields as the list request, with the file name
                     // before the message type and no AutoMode field.
-                    opeTrasactieresult = Transceiver.SendReceive(SendReceiveType.FileData, LicenseConstants.Instance.DownloadPortalURL + ";" + "Type" + ";" + LicenseConstants.Instance.EntityCode + ";" +
+                    opeTrasactieresult = Transceiver.SendReceive(SendReceiveType.DOWNLOAD_FILE, LicenseConstants.Instance.DownloadPortalURL + ";" + "Type" + ";" + LicenseConstants.Instance.EntityCode + ";" +
                             (int)LicenseConstants.Instance.EntityType + ";" +
                             Configuration.Instance.InboxDateTicks + ";" +
                             sa[1] + ";" + ((string)strMessageType.ToString()).Trim());
@@ -135,7 +140,7 @@ namespace Navigator
                         // The acknowledgement is sent only after both writes have returned. If a
                         // write throws, the file is not acknowledged. The result of this call is
                         // not checked.
-                        Transceiver.SendReceive(SendReceiveType.FileAcknowledge, LicenseConstants.Instance.DownloadPortalURL + ";" + "Type" + ";" + LicenseConstants.Instance.EntityCode + ";" +
+                        Transceiver.SendReceive(SendReceiveType.DOWNLOAD_ACK, LicenseConstants.Instance.DownloadPortalURL + ";" + "Type" + ";" + LicenseConstants.Instance.EntityCode + ";" +
                             (int)LicenseConstants.Instance.EntityType + ";" +
                             sa[1] + ";" + ((string)strMessageType.ToString()).Trim());
                     }
@@ -191,7 +196,7 @@ namespace Navigator
             {
                 // Unlike the other requests, this one sends EntityId rather than EntityCode. On
                 // success the file count is carried in Message, not in Obj.
-                iOperationResult = Transceiver.SendReceive(SendReceiveType.FileCount, LicenseConstants.Instance.DownloadPortalURL + ";" + "Type" + ";" +
+                iOperationResult = Transceiver.SendReceive(SendReceiveType.DOWNLOADCOUNT, LicenseConstants.Instance.DownloadPortalURL + ";" + "Type" + ";" +
                             LicenseConstants.Instance.EntityId + ";" +
                             (int)LicenseConstants.Instance.EntityType + ";" +
                             Configuration.Instance.InboxDateTicks + ";" +
@@ -287,7 +292,7 @@ namespace Navigator
             WaitForDownload();
             // The inbox request goes to its own portal URL and sends UserId. There is no message
             // type or AutoMode field.
-            iOperationResult = Transceiver.SendReceive(SendReceiveType.InboxFile, LicenseConstants.Instance.InboxDownloadPortalURL + ";" + "Type" + ";" + LicenseConstants.Instance.EntityCode + ";" +
+            iOperationResult = Transceiver.SendReceive(SendReceiveType.DOWNLOAD_INBOX, LicenseConstants.Instance.InboxDownloadPortalURL + ";" + "Type" + ";" + LicenseConstants.Instance.EntityCode + ";" +
                             (int)LicenseConstants.Instance.EntityType + ";" +
                             LicenseConstants.Instance.UserId + ";" +
                             Configuration.Instance.InboxDateTicks);
@@ -349,7 +354,7 @@ namespace Navigator
             WaitForDownload();
             // The request ends with a trailing ';' after the ticks. The acknowledgement below
             // repeats it with "Ack" in place of "Type".
-            iOperationResult = Transceiver.SendReceive(SendReceiveType.CsvFile, LicenseConstants.Instance.CSVDownloadPortalURL + ";" + "Type" + ";" + LicenseConstants.Instance.EntityCode + ";" +
+            iOperationResult = Transceiver.SendReceive(SendReceiveType.DOWNLOAD_598, LicenseConstants.Instance.CSVDownloadPortalURL + ";" + "Type" + ";" + LicenseConstants.Instance.EntityCode + ";" +
                             (int)LicenseConstants.Instance.EntityType + ";" +
                             Configuration.Instance.InboxDateTicks + ";");
 
@@ -369,7 +374,7 @@ namespace Navigator
                 GenericFunctions.WriteFileData(strTempString + Path.DirectorySeparatorChar + strFileName.ToString() + ".csv", Encoding.ASCII.GetBytes(strReceivedString), 0, strReceivedString.Length);
 
                 // Sent only after the CSV has been written. Its result is ignored.
-                Transceiver.SendReceive(SendReceiveType.CsvFile, LicenseConstants.Instance.CSVDownloadPortalURL + ";" + "Ack" + ";" + LicenseConstants.Instance.EntityCode + ";" +
+                Transceiver.SendReceive(SendReceiveType.DOWNLOAD_598, LicenseConstants.Instance.CSVDownloadPortalURL + ";" + "Ack" + ";" + LicenseConstants.Instance.EntityCode + ";" +
                             (int)LicenseConstants.Instance.EntityType + ";" +
                             Configuration.Instance.InboxDateTicks + ";");
 

@@ -43,7 +43,7 @@ namespace Navigator
             string folderPath = String.Empty;
             string[] fileIds = null;
 
-            global::Common.IOperationResult result = Transceiver.SendReceive(SendReceiveType.GetInboxFiles, new object[]
+            global::Common.IOperationResult result = Transceiver.SendReceive(SendReceiveType.ZIPINFODOWNLOAD, new object[]
                 {
                     string.Concat(new object[]
                     {
@@ -104,7 +104,7 @@ namespace Navigator
                     // included.
                     System.Threading.Thread.Sleep(Convert.ToInt32(Common.LicenseConstants.Instance.DownloadTimer));
 
-                    global::Common.IOperationResult fileResult = Transceiver.SendReceive(SendReceiveType.DownloadFile, new object[]
+                    global::Common.IOperationResult fileResult = Transceiver.SendReceive(SendReceiveType.ZIPDOWNLOAD, new object[]
                         {
                             string.Concat(new object[]
                             {
@@ -185,7 +185,7 @@ namespace Navigator
 
                     if (partCount == 1)
                     {
-                        Transceiver.SendReceive(SendReceiveType.UpdateDownloadStatus, new object[]
+                        Transceiver.SendReceive(SendReceiveType.DOWNLOAD_ACK, new object[]
                             {
                                 string.Concat(new object[]
                                 {
@@ -213,7 +213,7 @@ namespace Navigator
                                 // The last part takes the remainder, which is "33,44" in the
                                 // example.
                                 parts[part - 1] = fileIdList.Substring(start);
-                                Transceiver.SendReceive(SendReceiveType.UpdateDownloadStatus, new object[]
+                                Transceiver.SendReceive(SendReceiveType.DOWNLOAD_ACK, new object[]
                                     {
                                         string.Concat(new object[]
                                         {
@@ -240,7 +240,7 @@ namespace Navigator
                                 // that comma.
                                 parts[part - 1] = fileIdList.Substring(start, end - (start - 1));
                                 start = end + 1;
-                                Transceiver.SendReceive(SendReceiveType.UpdateDownloadStatus, new object[]
+                                Transceiver.SendReceive(SendReceiveType.DOWNLOAD_ACK, new object[]
                                     {
                                         string.Concat(new object[]
                                         {

@@ -3,7 +3,6 @@ using System.IO;
 using System.Collections.Generic;
 using System.Threading;
 using System.Data.OleDb;
-using System.Configuration;
 using DataTypes;
 using Navigator.Common;
 using Common;
@@ -1018,7 +1017,7 @@ namespace Navigator
 
                     // Both files are read whole into memory. The limits in ProcessObject bound
                     // their size: 2 MB for text and zip files, MaxFileSize for a plain CSV.
-                    result = Transceiver.SendReceive(SendReceiveType.WithFile, new object[] { File.ReadAllBytes(strfilepath), File.ReadAllBytes(invoicepath), msg });
+                    result = Transceiver.SendReceive(SendReceiveType.UPLOAD, new object[] { File.ReadAllBytes(strfilepath), File.ReadAllBytes(invoicepath), msg });
                     if (result.Success)
                     {
                         // Write log and continue
@@ -1102,7 +1101,7 @@ namespace Navigator
 
                     Thread.Sleep(Convert.ToInt32(LicenseConstants.Instance.UploadTimer));
 
-                    result = Transceiver.SendReceive(SendReceiveType.FilePathWithoutHashMap,
+                    result = Transceiver.SendReceive(SendReceiveType.ZIPUPLOAD,
                         new object[] { File.ReadAllBytes(strfilepath), msg });
 
                     if (result.Success)

@@ -1,6 +1,4 @@
-using Navigator.Common.Storage;
 using System.Windows.Forms;
-using StreamUtils;
 
 namespace Navigator
 {

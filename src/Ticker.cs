@@ -72,7 +72,7 @@ namespace Navigator
                 // comma. The appended entity type is dropped.
                 string[] split = string.Concat(LicenseConstants.Instance.TickerInfoURL, ",", Convert.ToInt32(LicenseConstants.Instance.EntityType)).Split(',');
                 object[] args = { split[0] };
-                oRetVal = Transceiver.SendReceive(SendReceiveType.SagListRequest, args);
+                oRetVal = Transceiver.SendReceive(SendReceiveType.TICKERINFO, args);
             }
             catch (Exception)
             {

@@ -652,10 +652,8 @@ namespace Navigator
                                     {
                                         File.Delete(zipPath);
                                     }
-                                    // This zips every file queued on the shared compressor. The
-                                    // queue is never cleared in the code shown, so files queued
-                                    // for earlier archives are queued here too, even though their
-                                    // folders have been deleted.
+                                    // This zips every file queued on the shared compressor;
+                                    // Zip empties the queue, so the next archive starts anew.
                                     DecompressionUtility.Zip();
 
                                     //delete the files located in outputpath
