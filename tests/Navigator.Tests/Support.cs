@@ -89,7 +89,13 @@ namespace Navigator.Tests
         {
             List<LogsMessage> logs = new List<LogsMessage>();
             ManualResetEvent done = new ManualResetEvent(false);
-            UsableEventHandler onLog = (sender, e) => { lock (logs) logs.Add((LogsMessage)e.Object); };
+            // A copy of each entry, since a handler may change an entry after logging it.
+            UsableEventHandler onLog = (sender, e) =>
+            {
+                LogsMessage log = (LogsMessage)e.Object;
+                lock (logs)
+                    logs.Add(new LogsMessage { LogMessageType = log.LogMessageType, DisplayMessage = log.DisplayMessage, Exception = log.Exception });
+            };
             UsableEventHandler onExit = (sender, e) => done.Set();
             handler.LogsAdded += onLog;
             handler.ProcessExitEvent += onExit;

@@ -1,0 +1,115 @@
+using System;
+using System.Data;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using DataTypes;
+using Navigator.Common;
+using Xunit;
+
+namespace Navigator.Tests
+{
+    public class SignerTests : TestBase
+    {
+        private readonly string output;
+
+        public SignerTests()
+        {
+            LicenseConstants.Instance.SenderInfo.AddRange(new[] { "S1", "S2" });
+            output = Path.Combine(Folder, "out");
+            Directory.CreateDirectory(output);
+        }
+
+        private static DataTable Table(params string[] paths)
+        {
+            DataTable table = new DataTable();
+            table.Columns.Add(Constants.PathColumnName);
+            table.Columns.Add("Status", typeof(int));
+            table.Columns.Add("Message");
+            foreach (string path in paths)
+                table.Rows.Add(path, (int)StatusFlag.Pending, "");
+            return table;
+        }
+
+        [Fact]
+        public void PendingRowsAreSignedSplitByTypeAndPackaged()
+        {
+            DataTable table = Table(
+                Write("in/a.txt", "{Invoice}S1}R1}f}-}\r\n{CreditNote}S1}R1}g}-}\r\n{Invoice}S1}R1}h}-}"),
+                Write("in/b.txt", "{Invoice}S2}R1}k}-}"));
+
+            var result = new Signer(true, true).Sign(table, Windows(output), new Manager());
+
+            Assert.True(result.Success, result.Message);
+            Assert.All(table.Rows.Cast<DataRow>(), row => Assert.Equal((int)StatusFlag.Signed, row["Status"]));
+            string[] signed = Directory.GetFiles(output, "*.txt").Select(Path.GetFileName).OrderBy(name => name).ToArray();
+            Assert.Equal(3, signed.Length);
+            Assert.StartsWith("a_CreditNote_", signed[0]);
+            Assert.StartsWith("a_Invoice_", signed[1]);
+            Assert.StartsWith("b_Invoice_", signed[2]);
+            string invoices = Path.Combine(output, signed[1]);
+            Assert.Equal("{Invoice}S1}R1}f}-}" + Environment.NewLine + "{Invoice}S1}R1}h}-}" + Environment.NewLine, File.ReadAllText(invoices));
+            Assert.Equal("Success", global::Common.VerifySignature.VerifySign(invoices, GenericFunctions.GetDownloadSignatureFilePath(invoices), true, ""));
+            using (ZipArchive package = ZipFile.OpenRead(Directory.GetFiles(output, "out_*_Package.ibsz").Single()))
+                Assert.Equal(6, package.Entries.Count);
+        }
+
+        [Fact]
+        public void RowWithAnUnlicensedSenderFailsAndNoPackageIsMade()
+        {
+            DataTable table = Table(Write("in/a.txt", "{Invoice}S1}R1}f}-}"), Write("in/c.txt", "{Invoice}S9}R1}f}-}"));
+
+            var result = new Signer(true, false).Sign(table, Windows(output), new Manager());
+
+            Assert.False(result.Success);
+            Assert.Equal((int)StatusFlag.Signed, table.Rows[0]["Status"]);
+            Assert.Equal((int)StatusFlag.Failed, table.Rows[1]["Status"]);
+            Assert.Contains("not subscribed", (string)table.Rows[1]["Message"]);
+            Assert.Empty(Directory.GetFiles(output, "*.ibsz"));
+        }
+    }
+
+    public class ZipExtracterTests : TestBase
+    {
+        public ZipExtracterTests()
+        {
+            LicenseConstants.Instance.SenderInfo.Add("S1");
+        }
+
+        private string Archive(string name, params string[] entries)
+        {
+            string path = Path.Combine(Folder, "in", name);
+            Directory.CreateDirectory(Path.GetDirectoryName(path));
+            using (ZipArchive archive = ZipFile.Open(path, ZipArchiveMode.Create))
+                for (int i = 0; i < entries.Length; i += 2)
+                    using (StreamWriter writer = new StreamWriter(archive.CreateEntry(entries[i]).Open()))
+                        writer.Write(entries[i + 1]);
+            return path;
+        }
+
+        [Fact]
+        public void ArchivesAreUnpackedSignedAndRepackedOrRefused()
+        {
+            DataTable table = new DataTable();
+            table.Columns.Add("FILE");
+            table.Columns.Add("FULL_FILE_PATH_");
+            table.Columns.Add("DECRYPT_MESSAGE");
+            table.Columns.Add("STATUS_FLAG", typeof(int));
+            table.Rows.Add("good", Windows(Archive("good.zip", "m1.txt", "{Invoice}S1}R1}f}-}", "m2.txt", "{Invoice}S1}R1}g}-}")), "", 0);
+            // An archive of one folder is read from the folder named after its name's last part.
+            table.Rows.Add("mixed", Windows(Archive("mixed.docs.zip", "docs/m1.txt", "{Invoice}S1}R1}f}-}", "docs/m2.xml", "{Invoice}S1}R1}g}-}")), "", 0);
+            table.Rows.Add("empty", Windows(Archive("empty.zip", "m1.txt", "")), "", 0);
+            global::Common.OperationResult result = new global::Common.OperationResult();
+
+            new ZipExtracter().Extract_Sign(table, Windows(Path.Combine(Folder, "out")), new Manager(), false, ".ibs", ref result);
+
+            Assert.Equal(2, table.Rows[0]["STATUS_FLAG"]);
+            using (ZipArchive output = ZipFile.OpenRead(Path.Combine(Folder, "out", "goodOutput.zip")))
+                Assert.Equal(new[] { "m1.ibs", "m1.ibs.sig", "m2.ibs", "m2.ibs.sig" }, output.Entries.Select(entry => entry.Name).OrderBy(name => name));
+            Assert.Equal(1, table.Rows[1]["STATUS_FLAG"]);
+            Assert.Equal("More than one resource present in package", table.Rows[1]["DECRYPT_MESSAGE"]);
+            Assert.Equal(1, table.Rows[2]["STATUS_FLAG"]);
+            Assert.Equal("File Doesn't Contain Any Records", table.Rows[2]["DECRYPT_MESSAGE"]);
+        }
+    }
+}
