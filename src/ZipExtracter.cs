@@ -528,19 +528,15 @@ namespace Navigator
                                                 }
                                                 else
                                                 {
-                                                    // The failure path indexes the tables by count, the
-                                                    // position of the unpacked file, not by the row just
-                                                    // added for this batch. The marked row may therefore
-                                                    // belong to another entry.
-                                                    splitTable.Rows[count]["DECRYPT_MESSAGE"] = oResult.Message;
-                                                    message.DisplayMessage = splitTable.Rows[count]["FULL_FILE_PATH_"].ToString() + " Message : " + oResult.Message;
+                                                    splitTable.Rows[splitTable.Rows.Count - 1]["DECRYPT_MESSAGE"] = oResult.Message;
+                                                    message.DisplayMessage = splitTable.Rows[splitTable.Rows.Count - 1]["FULL_FILE_PATH_"].ToString() + " Message : " + oResult.Message;
                                                     manager.LogsAddedMethod(null, new UsableEventArgs(message));
-                                                    splitTable.Rows[count]["STATUS_FLAG"] = (DataTypes.StatusFlag)1;
+                                                    splitTable.Rows[splitTable.Rows.Count - 1]["STATUS_FLAG"] = (DataTypes.StatusFlag)1;
                                                     ex = true;
                                                     fileErrorOccured = true;
-                                                    tempTable.Rows[count]["DECRYPT_MESSAGE"] = oResult.Message;
-                                                    message.DisplayMessage = tempTable.Rows[count]["FULL_FILE_PATH_"].ToString() + " Message : " + oResult.Message;
-                                                    tempTable.Rows[count]["STATUS_FLAG"] = (DataTypes.StatusFlag)1;
+                                                    tempTable.Rows[tempTable.Rows.Count - 1]["DECRYPT_MESSAGE"] = oResult.Message;
+                                                    message.DisplayMessage = tempTable.Rows[tempTable.Rows.Count - 1]["FULL_FILE_PATH_"].ToString() + " Message : " + oResult.Message;
+                                                    tempTable.Rows[tempTable.Rows.Count - 1]["STATUS_FLAG"] = (DataTypes.StatusFlag)1;
                                                 }
                                             }
                                             catch (Exception exp)

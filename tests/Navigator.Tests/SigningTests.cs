@@ -87,14 +87,20 @@ namespace Navigator.Tests
             return path;
         }
 
-        [Fact]
-        public void ArchivesAreUnpackedSignedAndRepackedOrRefused()
+        private static DataTable Table()
         {
             DataTable table = new DataTable();
             table.Columns.Add("FILE");
             table.Columns.Add("FULL_FILE_PATH_");
             table.Columns.Add("DECRYPT_MESSAGE");
             table.Columns.Add("STATUS_FLAG", typeof(int));
+            return table;
+        }
+
+        [Fact]
+        public void ArchivesAreUnpackedSignedAndRepackedOrRefused()
+        {
+            DataTable table = Table();
             table.Rows.Add("good", Windows(Archive("good.zip", "m1.txt", "{Invoice}S1}R1}f}-}", "m2.txt", "{Invoice}S1}R1}g}-}")), "", 0);
             // An archive of one folder is read from the folder named after its name's last part.
             table.Rows.Add("mixed", Windows(Archive("mixed.docs.zip", "docs/m1.txt", "{Invoice}S1}R1}f}-}", "docs/m2.xml", "{Invoice}S1}R1}g}-}")), "", 0);
@@ -110,6 +116,24 @@ namespace Navigator.Tests
             Assert.Equal("More than one resource present in package", table.Rows[1]["DECRYPT_MESSAGE"]);
             Assert.Equal(1, table.Rows[2]["STATUS_FLAG"]);
             Assert.Equal("File Doesn't Contain Any Records", table.Rows[2]["DECRYPT_MESSAGE"]);
+        }
+
+        [Fact]
+        public void FailedSplitBatchIsMarkedOnItsOwnRow()
+        {
+            Configuration.Instance.SerialNo = "";
+            DataTable table = Table();
+            table.Rows.Add("empty", Windows(Archive("empty.zip", "m1.txt", "")), "", 0);
+            table.Rows.Add("good", Windows(Archive("good.zip", "m1.txt", "{Invoice}S1}R1}f}-}")), "", 0);
+            global::Common.OperationResult result = new global::Common.OperationResult();
+
+            DataTable rows = (DataTable)new ZipExtracter().Extract_Sign(table, Windows(Path.Combine(Folder, "out")), new Manager(), true, ".ibs", ref result).Obj;
+
+            Assert.Equal("File Doesn't Contain Any Records", rows.Rows[0]["DECRYPT_MESSAGE"]);
+            DataRow batch = rows.Rows.Cast<DataRow>().Single(row => row["FILE"].ToString().Contains("Invoice_"));
+            Assert.Equal(1, batch["STATUS_FLAG"]);
+            Assert.Contains("serial number", batch["DECRYPT_MESSAGE"].ToString());
+            Assert.Equal(1, table.Rows[1]["STATUS_FLAG"]);
         }
     }
 }
