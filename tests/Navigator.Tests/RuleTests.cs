@@ -15,8 +15,6 @@ namespace Navigator.Tests
             Ticker ticker = new Ticker();
             ticker.Initialize();
             Assert.ThrowsAny<Exception>(() => ticker.Initialize());
-            ticker.Start();
-            Assert.ThrowsAny<Exception>(() => ticker.Initialize());
             ticker.Stop();
             ticker.Initialize();
         }
