@@ -108,11 +108,12 @@ namespace Portal
             return Refusal("Unknown request");
         }
 
-        private byte[] List(string messageType, long ticks)
+        private byte[] List(string messageType, long since)
         {
             string[] lines = Directory.GetFiles(Folder(messageType)).OrderBy(file => file, StringComparer.Ordinal)
-                .Select(file => File.GetLastWriteTime(file).Ticks + "|" + Path.GetFileName(file))
-                .Where(line => long.Parse(line.Split('|')[0]) >= ticks).ToArray();
+                .Select(file => new { Name = Path.GetFileName(file), Ticks = File.GetLastWriteTime(file).Ticks })
+                .Where(file => file.Ticks >= since)
+                .Select(file => file.Ticks + "|" + file.Name).ToArray();
             return lines.Length == 0 ? Refusal("No Files") : Text(string.Join(Environment.NewLine, lines));
         }
 
