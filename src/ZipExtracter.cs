@@ -262,12 +262,11 @@ namespace Navigator
                                     string fileData = GenericFunctions.ReadFileData(localFileTable.Rows[count][0].ToString());
                                     string senderInfo = string.Empty;
                                     string fileText = File.ReadAllText(localFileTable.Rows[count][0].ToString());
-                                    // An empty unpacked file rejects the whole archive. Because
-                                    // the folder is deleted here, Directory.Delete throws if any
-                                    // other unpacked files are still in it.
+                                    // An empty unpacked file rejects the whole archive, and
+                                    // every file unpacked from it is removed with its folder.
                                     if (fileText == string.Empty)
                                     {
-                                        File.Delete(localFileTable.Rows[count][0].ToString());
+                                        foreach (string file in Directory.GetFiles(outputPath)) File.Delete(file);
                                         Directory.Delete(outputPath);
                                         oResult.Message = "File Doesn't Contain Any Records";
                                         filesTable.Rows[index]["DECRYPT_MESSAGE"] = oResult.Message;

@@ -104,7 +104,9 @@ namespace Navigator.Tests
             table.Rows.Add("good", Windows(Archive("good.zip", "m1.txt", "{Invoice}S1}R1}f}-}", "m2.txt", "{Invoice}S1}R1}g}-}")), "", 0);
             // An archive of one folder is read from the folder named after its name's last part.
             table.Rows.Add("mixed", Windows(Archive("mixed.docs.zip", "docs/m1.txt", "{Invoice}S1}R1}f}-}", "docs/m2.xml", "{Invoice}S1}R1}g}-}")), "", 0);
-            table.Rows.Add("empty", Windows(Archive("empty.zip", "m1.txt", "")), "", 0);
+            // An empty file refuses its archive, good files beside it too, and the next archive still runs.
+            table.Rows.Add("half", Windows(Archive("half.zip", "g.txt", "{Invoice}S1}R1}f}-}", "e.txt", "")), "", 0);
+            table.Rows.Add("later", Windows(Archive("later.zip", "l.txt", "{Invoice}S1}R1}f}-}")), "", 0);
             global::Common.OperationResult result = new global::Common.OperationResult();
 
             new ZipExtracter().Extract_Sign(table, Windows(Path.Combine(Folder, "out")), new Manager(), false, ".ibs", ref result);
@@ -116,6 +118,8 @@ namespace Navigator.Tests
             Assert.Equal("More than one resource present in package", table.Rows[1]["DECRYPT_MESSAGE"]);
             Assert.Equal(1, table.Rows[2]["STATUS_FLAG"]);
             Assert.Equal("File Doesn't Contain Any Records", table.Rows[2]["DECRYPT_MESSAGE"]);
+            Assert.False(Directory.Exists(Path.Combine(Folder, "out", "half")));
+            Assert.Equal(2, table.Rows[3]["STATUS_FLAG"]);
         }
 
         [Fact]
