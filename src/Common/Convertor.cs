@@ -19,7 +19,8 @@ namespace Navigator.Common
     {
         private static readonly string[] LineBreaks = { "\r\n", "\n" };
 
-        private static string[] Lines(string text)
+        /// <summary>The lines of a text, CRLF or LF, without the blank ones.</summary>
+        internal static string[] Lines(string text)
         {
             return text.Split(LineBreaks, StringSplitOptions.None).Where(line => line.Trim().Length > 0).ToArray();
         }

@@ -82,7 +82,7 @@ namespace Navigator.Common
         /// </summary>
         public static string GetMessageType(string text)
         {
-            foreach (string line in text.Split(new[] { "\r\n", "\n" }, StringSplitOptions.RemoveEmptyEntries))
+            foreach (string line in Convertor.Lines(text))
             {
                 string trimmed = line.Trim();
                 if (trimmed.StartsWith("{"))
@@ -106,8 +106,7 @@ namespace Navigator.Common
 
         public static string RemoveBlankEntries(string text)
         {
-            return string.Join("\r\n", text.Split(new[] { "\r\n", "\n" }, StringSplitOptions.None)
-                .Where(line => line.Trim().Length > 0));
+            return string.Join("\r\n", Convertor.Lines(text));
         }
 
         /// <summary>Drops the empty fields of each message: "{A}S}R}}f}-}" gives "{A}S}R}f}-}".</summary>
