@@ -236,7 +236,7 @@ namespace Navigator
             catch (Exception ex)
             {
                 LogsMessage logsMessage12 = new LogsMessage();
-                logsMessage12.DisplayMessage = (iOperationResult.Message.ToString());
+                logsMessage12.DisplayMessage = (iOperationResult != null ? iOperationResult.Message.ToString() : ex.Message);
                 logsMessage12.LogMessageType = STPConstants.LogMessageType.Error;
                 WriteToLog(logsMessage12);
             }

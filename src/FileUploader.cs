@@ -49,8 +49,8 @@ namespace Navigator
         protected override bool ProcessObject()
         {
 
-            // Create instance for utility class do compress
-            XCeedCompressor UtilityClass = new XCeedCompressor();
+            // The compressor is made for each zipped file below.
+            XCeedCompressor UtilityClass = null;
 
             string InvoiceTxtPath;
             LogsMessage logMessage;
@@ -384,6 +384,14 @@ namespace Navigator
                 WriteErrorLog(logMessage);
                 return false;
             }
+            finally
+            {
+                // Disposes the compressor of a zip step that threw; a finished step disposed its own.
+                if (UtilityClass != null)
+                {
+                    UtilityClass.Dispose();
+                }
+            }
         }
 
         // Validate CSV Header
@@ -429,10 +437,17 @@ namespace Navigator
                     if (strLine.Contains(ResourceStrings.ResourceStrings.TBvpeCfHS(6188)))
                     {
                         // RemoveEmptyEntries drops empty fields, so later fields shift left:
-                        // "A}}B}C" gives ["A","B","C"]. A header with only two parts, such as
-                        // "A}B", makes strArrCSV[2] throw. Nothing here catches that, so the
-                        // caller's catch logs it and skips the rest of the caller's loop.
+                        // "A}}B}C" gives ["A","B","C"]. A header with fewer than three parts, such
+                        // as "A}B", refuses the file like a missing header.
                         strArrCSV = strLine.Split(new char[] { '}' }, StringSplitOptions.RemoveEmptyEntries);
+                        if (strArrCSV.Length < 3)
+                        {
+                            logMessage = new LogsMessage();
+                            logMessage.DisplayMessage = ResourceStrings.ResourceStrings.TBvpeCfHS(6518) + CSVPath;
+                            logMessage.LogMessageType = LogMessageType.FAILURE;
+                            WriteToLog(logMessage);
+                            return false;
+                        }
                         strFL = GenericFunctions.GetMessageType(strArrCSV[0]);
                         strCSVTypes.Add(GenericFunctions.RemoveSpecialChar(strArrCSV[0]));
                         strCSVSenders.Add(GenericFunctions.RemoveSpecialChar(strArrCSV[1]));

@@ -132,9 +132,15 @@ namespace Navigator
             if( ElementState != COMPONENTSTATE.STOPPED )
                 throw new Exception(ResourceStrings.ResourceStrings.TBvpeCfHS(1122));
 
+            // A second Initialize, after Stop, releases the event and the timer of the first.
+            if( m_Event != null )
+                m_Event.Dispose();
             m_Event = new ManualResetEvent(false);
             m_Thread = new Thread(new ThreadStart(ThreadLoop));
 
+            if( m_Timer != null )
+                m_Timer.Dispose();
+            m_Timer = null;
             // Timer.Interval must be positive, so a negative value throws here.
             if( m_TimerInterval != 0D ) {
                 m_Timer = new System.Timers.Timer();
@@ -214,6 +220,9 @@ namespace Navigator
                 }
                 m_Thread = null;
             }
+
+            if( m_Event != null )
+                m_Event.Dispose();
 
             base.Dispose();
         }

@@ -94,7 +94,8 @@ namespace Navigator
                         fileCount = 1;
                         spilNoCount = 0;
                         signatureFileContent = string.Empty;
-                        while (fileCount <= listMessageBase.Count)
+                        // A failed chunk ends the group, so a later chunk cannot clear its failure.
+                        while (fileCount <= listMessageBase.Count && result.Success)
                         {
                             signatureFileContent = string.Empty;
                             // Groups messages into chunks of Configuration.Instance.SplitMessage.
@@ -137,11 +138,10 @@ namespace Navigator
                 else
                 {
                     // In this branch the whole file is signed as one unit under its original name.
-                    string signatureFileContent = GenericFunctions.ReadFileData(inputFilePath);
-                    string signatureFilePath = Path.GetFileName(inputFilePath);
-
                     try
                     {
+                        string signatureFileContent = GenericFunctions.ReadFileData(inputFilePath);
+                        string signatureFilePath = Path.GetFileName(inputFilePath);
                         SignFile(XCeedCompressor, signatureFilePath, signatureFileContent, outputPath, ref result);
 
                     }

@@ -89,24 +89,25 @@ namespace Navigator
                         outputPath = (rootPath + @"\" + arr[arr.Length - 1]);
                         // arr2 is split on dots, so its last element is the text after the final
                         // dot in the folder name. For D:\out\a.b, TableName later becomes "b". For
-                        // a folder name with no dot, it becomes the whole path.
-                        string[] arr2 = outputPath.Split(Convert.ToChar(@"."));
-                        // Leftovers from an earlier run are removed first, so files in the folder
-                        // come only from this archive. Only top-level files are deleted, and
-                        // Directory.Delete throws if subfolders remain. That exception is caught
-                        // by the outer catch and stops every remaining file.
+                        // a folder name with no dot, it becomes the whole folder name.
+                        string[] arr2 = arr[arr.Length - 1].Split(Convert.ToChar(@"."));
+                        // Leftovers from an earlier run are removed first, subfolders included,
+                        // so files in the folder come only from this archive.
                         if (Directory.Exists(outputPath))
                         {
                             foreach (string file in Directory.GetFiles(outputPath))
                             {
                                 File.Delete(file);
                             }
-                            Directory.Delete(outputPath);
+                            Directory.Delete(outputPath, true);
                         }
                         if (!(Directory.Exists(outputPath)))
                         {
                             Directory.CreateDirectory(outputPath);
                         }
+                        // Each archive queues its signed files on a compressor of its own, so a
+                        // refused archive's files never reach a later archive's package.
+                        DecompressionUtility = new XCeedCompressor();
                         UnzipUtility = new XCeedCompressor();
                         UnzipUtility.ZipFileName = zipFilePath;
                         UnzipUtility.UnZipFolderName = outputPath;
@@ -236,11 +237,10 @@ namespace Navigator
                                 DataRow dr = (DataRow)filesTable.Rows[index];
                                 tempTable.ImportRow(dr);
                                 tempTable.AcceptChanges();
-                                // Only the outer folder is removed here, and only if it is empty.
-                                // Directory.Delete throws if it still holds anything.
+                                // The outer folder is removed with whatever was unpacked into it.
                                 if (Directory.Exists(path))
                                 {
-                                    Directory.Delete(path);
+                                    Directory.Delete(path, true);
                                 }
                             }
                         }
@@ -332,10 +332,8 @@ namespace Navigator
                                             message.DisplayMessage = filesTable.Rows[index]["FULL_FILE_PATH_"].ToString() + " Message : " + oResult.Message;
                                             filesTable.Rows[index]["STATUS_FLAG"] = (DataTypes.StatusFlag)1;
                                             // A line without enough header parts stops checking
-                                            // this file, but it does not set checkForHeader. The
-                                            // failed status is written and the files stay listed,
-                                            // so processing continues to the split and sign step
-                                            // below. That step resets Success to true.
+                                            // this file and rejects the archive like a bad sender.
+                                            checkForHeader = true;
                                             break;
                                         }
                                     }
@@ -461,14 +459,15 @@ namespace Navigator
                                         // # End, Stop Unzipping Proccess
                                     }
 
-                                    // An empty split marks failure but only moves on to the next
-                                    // unpacked file. Earlier results for this archive are kept,
-                                    // and the final status then depends on Success.
+                                    // An empty split marks failure and moves on to the next
+                                    // unpacked file. The archive is then refused, whatever the
+                                    // later files give.
                                     if (list.Count <= 0)
                                     {
                                         oResult.Success = false;
                                         oResult.Message = "File doesn't contain any records";
                                         ex = true;
+                                        fileErrorOccured = true;
                                         continue;
                                     }
 
@@ -597,7 +596,8 @@ namespace Navigator
                             }
 
                             // The summary row for the archive is written last. Its message depends
-                            // on whether any write failed and on Success as left by the last step.
+                            // on whether any split or write failed and on Success as left by the
+                            // last step.
                             if (fileErrorOccured)
                             {
                                 oResult.Message = "Error encountered, Cannot share files due to therror encountered";
@@ -647,8 +647,7 @@ namespace Navigator
                                     {
                                         File.Delete(zipPath);
                                     }
-                                    // This zips every file queued on the shared compressor;
-                                    // Zip empties the queue, so the next archive starts anew.
+                                    // This zips every file queued for this archive.
                                     DecompressionUtility.Zip();
 
                                     //delete the files located in outputpath
@@ -708,9 +707,9 @@ namespace Navigator
             string signature = string.Empty;
             string originalFileName = fileName;
             string extension = Path.GetExtension(fileName);
-            // Replace changes every occurrence of the extension text, not only the ending. For
-            // example, with ".txt" and ".sgn", "a.txt.txt" becomes "a.sgn.sgn".
-            fileName = fileName.Replace(extension, OutExtension);
+            // Only the ending is changed: with ".txt" and ".sgn", "a.txt.txt" becomes "a.txt.sgn",
+            // and "a" becomes "a.sgn".
+            fileName = fileName.Substring(0, fileName.Length - extension.Length) + OutExtension;
             // A signing result other than the exact string "Success" is treated as failure, and
             // the call's return text becomes the message.
             string signResult = VerifySignature.SignFile(fileContent, Configuration.Instance.SerialNo, ref signature);

@@ -57,7 +57,8 @@ namespace Navigator.Tests
         [Fact]
         public void RowWithAnUnlicensedSenderFailsAndNoPackageIsMade()
         {
-            DataTable table = Table(Write("in/a.txt", "{Invoice}S1}R1}f}-}"), Write("in/c.txt", "{Invoice}S9}R1}f}-}"));
+            DataTable table = Table(Write("in/a.txt", "{Invoice}S1}R1}f}-}"), Write("in/c.txt", "{Invoice}S9}R1}f}-}"),
+                Path.Combine(Folder, "in", "missing.txt"), Write("in/d.txt", "{Invoice}S1}R1}f}-}"));
 
             var result = new Signer(true, false).Sign(table, Windows(output), new Manager());
 
@@ -65,7 +66,15 @@ namespace Navigator.Tests
             Assert.Equal((int)StatusFlag.Signed, table.Rows[0]["Status"]);
             Assert.Equal((int)StatusFlag.Failed, table.Rows[1]["Status"]);
             Assert.Contains("not subscribed", (string)table.Rows[1]["Message"]);
+            Assert.Equal((int)StatusFlag.Failed, table.Rows[2]["Status"]);
+            Assert.Equal((int)StatusFlag.Signed, table.Rows[3]["Status"]);
             Assert.Empty(Directory.GetFiles(output, "*.ibsz"));
+
+            // Split one message a chunk: a later chunk that signs does not clear the failed one.
+            Configuration.Instance.SplitMessage = 1;
+            DataTable split = Table(Write("in/e.txt", "{Invoice}S9}R1}f}-}\r\n{Invoice}S1}R1}g}-}"));
+            Assert.False(new Signer(false, true).Sign(split, Windows(output), new Manager()).Success);
+            Assert.Equal((int)StatusFlag.Failed, split.Rows[0]["Status"]);
         }
     }
 
@@ -106,6 +115,10 @@ namespace Navigator.Tests
             table.Rows.Add("mixed", Windows(Archive("mixed.docs.zip", "docs/m1.txt", "{Invoice}S1}R1}f}-}", "docs/m2.xml", "{Invoice}S1}R1}g}-}")), "", 0);
             // An empty file refuses its archive, good files beside it too, and the next archive still runs.
             table.Rows.Add("half", Windows(Archive("half.zip", "g.txt", "{Invoice}S1}R1}f}-}", "e.txt", "")), "", 0);
+            table.Rows.Add("nohead", Windows(Archive("nohead.zip", "m.txt", "{Invoice}S1")), "", 0);
+            // An archive of one folder named after the whole name, when the name has one extension.
+            table.Rows.Add("pack", Windows(Archive("pack.zip", "pack/m.txt", "{Invoice}S1}R1}f}-}")), "", 0);
+            table.Rows.Add("stray", Windows(Archive("stray.zip", "other/m.txt", "{Invoice}S1}R1}f}-}")), "", 0);
             table.Rows.Add("later", Windows(Archive("later.zip", "l.txt", "{Invoice}S1}R1}f}-}")), "", 0);
             global::Common.OperationResult result = new global::Common.OperationResult();
 
@@ -119,7 +132,11 @@ namespace Navigator.Tests
             Assert.Equal(1, table.Rows[2]["STATUS_FLAG"]);
             Assert.Equal("File Doesn't Contain Any Records", table.Rows[2]["DECRYPT_MESSAGE"]);
             Assert.False(Directory.Exists(Path.Combine(Folder, "out", "half")));
-            Assert.Equal(2, table.Rows[3]["STATUS_FLAG"]);
+            Assert.Equal(1, table.Rows[3]["STATUS_FLAG"]);
+            Assert.Equal("SenderCode is not found in the file header", table.Rows[3]["DECRYPT_MESSAGE"]);
+            Assert.Equal(2, table.Rows[4]["STATUS_FLAG"]);
+            Assert.Equal("Something went wrong while decompressing the file", table.Rows[5]["DECRYPT_MESSAGE"]);
+            Assert.Equal(2, table.Rows[6]["STATUS_FLAG"]);
         }
 
         [Fact]
@@ -138,6 +155,20 @@ namespace Navigator.Tests
             Assert.Equal(1, batch["STATUS_FLAG"]);
             Assert.Contains("serial number", batch["DECRYPT_MESSAGE"].ToString());
             Assert.Equal(1, table.Rows[1]["STATUS_FLAG"]);
+
+            // A file that holds no message refuses its archive though the files beside it sign,
+            // and their signed files stay out of the next archive's package.
+            Configuration.Instance.SerialNo = "SN1";
+            DataTable more = Table();
+            more.Rows.Add("two", Windows(Archive("two.set.zip", "set/n1.txt", "no message", "set/m1.txt", "{Invoice}S1}R1}f}-}", "set/m2.txt", "{Invoice}S1}R1}g}-}")), "", 0);
+            more.Rows.Add("next", Windows(Archive("next.zip", "n.txt", "{Invoice}S1}R1}h}-}")), "", 0);
+
+            new ZipExtracter().Extract_Sign(more, Windows(Path.Combine(Folder, "out2")), new Manager(), true, ".ibs", ref result);
+
+            Assert.Equal(1, more.Rows[0]["STATUS_FLAG"]);
+            Assert.Equal(2, more.Rows[1]["STATUS_FLAG"]);
+            using (ZipArchive output = ZipFile.OpenRead(Path.Combine(Folder, "out2", "nextOutput.zip")))
+                Assert.Equal(2, output.Entries.Count);
         }
     }
 }

@@ -43,6 +43,8 @@ namespace Navigator.Tests
             LicenseConstants.Instance.SubscribedFunctionality = NavigatorFunctionality.UploadSplittedFiles;
             string[] files =
             {
+                // A header of two parts; the header marker is hidden, and its stand-in gives 6188.
+                Write("upload/a.csv", "6188}S1"),
                 Write("upload/big.txt", new string('x', 2097153)),
                 Write("upload/many.csv", string.Concat(Enumerable.Repeat("entry~", 51))),
                 Write("upload/noheader.csv", "plain text\r\n{Invoice}S1}R1}f}-}"),
