@@ -46,8 +46,6 @@ namespace Navigator
             tempTable.Rows.Clear();
             splitTable.Rows.Clear();
 
-            // Create Compression Utility
-            DecompressionUtility = new XCeedCompressor();
             message = new LogsMessage();
             message.LogMessageType = STPConstants.LogMessageType.None;
             // This message only lasts until the first file sets its own result. The outcome of
@@ -105,8 +103,9 @@ namespace Navigator
                         {
                             Directory.CreateDirectory(outputPath);
                         }
-                        // Each archive queues its signed files on a compressor of its own, so a
-                        // refused archive's files never reach a later archive's package.
+                        // Create Compression Utility: each archive queues its signed files on a
+                        // compressor of its own, so a refused archive's files never reach a later
+                        // archive's package.
                         DecompressionUtility = new XCeedCompressor();
                         UnzipUtility = new XCeedCompressor();
                         UnzipUtility.ZipFileName = zipFilePath;
