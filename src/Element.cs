@@ -17,37 +17,31 @@ namespace Navigator
         /// </summary>
         public COMPONENTSTATE ElementState
         {
-            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
                 return m_ElementState;
             }
         }
         
-        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public virtual void Initialize()
         {
             this.m_ElementState = COMPONENTSTATE.INITIALIZED;
         }
         
-        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public virtual void Start()
         {
             this.m_ElementState = COMPONENTSTATE.STARTED;
         }
         
-        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public virtual void Stop()
         {
             this.m_ElementState = COMPONENTSTATE.STOPPED;
         }
 
-        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public virtual void Dispose()
         {
         }
 
-        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected Element()
         {
         }

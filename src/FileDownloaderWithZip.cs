@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using System.Runtime.CompilerServices;
 
 namespace Navigator
 {
@@ -10,7 +9,6 @@ namespace Navigator
     /// </summary>
     public class FileDownloaderWithZip : FileDownloader
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public FileDownloaderWithZip(Manager manager) : base(manager)
         {
 
@@ -20,7 +18,6 @@ namespace Navigator
         /// Folders are fetched in the order shown. DownloadFolderFiles logs failures and returns
         /// instead of throwing, so DownloadCount still runs when a folder fails.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public override void DownloadFiles()
         {
             DownloadFolderFiles(Common.STPConstants.STR_IFN515);
@@ -36,7 +33,6 @@ namespace Navigator
             DownloadCount();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private void DownloadFolderFiles(string folderName)
         {
             string downloadFolder = String.Empty;

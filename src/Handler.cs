@@ -30,12 +30,10 @@ namespace Navigator
 
         public string ProcessName
         {
-            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
                 return m_ProcessName;
             }
-            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
                 m_ProcessName = value;
@@ -43,24 +41,20 @@ namespace Navigator
         }
         public double TimerInterval
         {
-            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get
             {
                 return m_TimerInterval;
             }
-            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set
             {
                 m_TimerInterval = value;
             }
         }
 
-        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected virtual bool ProcessObject() {
             return false;
         }
 
-        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private bool RunOnce() {
             bool result;
 
@@ -75,7 +69,6 @@ namespace Navigator
             return result;
         }
 
-        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void ThreadLoop() {
             // Never returns; the thread ends only when Stop, Start or Dispose aborts it.
             while (true) {
@@ -83,33 +76,27 @@ namespace Navigator
             }
         }
         
-        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void SetEvent() {
             m_Event.Set();
         }
         
-        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void WaitOnEvent() {
             m_Event.WaitOne();
         }
         
-        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public void ReSetEvent() {
             m_Event.Reset();
         }
 
-        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void OnTimerElapsed(object sender, ElapsedEventArgs e) {
             SetEvent();
         }
         
-        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected void ProcessExit(object sender) {
             if( ProcessExitEvent != null )
                 ProcessExitEvent(this, new UsableEventArgs(sender));
         }
         
-        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected void WriteToLog(LogsMessage objLogMessage) {
             if( LogsAdded != null )
                 LogsAdded(this, new UsableEventArgs(objLogMessage));
@@ -119,13 +106,11 @@ namespace Navigator
         /// Raises the same LogsAdded event as WriteToLog, so subscribers cannot tell errors apart
         /// by event.
         /// </summary>
-        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         protected void WriteErrorLog(LogsMessage objLogMessage) {
             if( LogsAdded != null )
                 LogsAdded(this, new UsableEventArgs(objLogMessage));
         }
         
-        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override void Initialize()
         {
             // Initialize proceeds only from the STOPPED state and throws otherwise.
@@ -151,7 +136,6 @@ namespace Navigator
             base.Initialize();
         }
         
-        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override void Start()
         {
             base.Start();
@@ -178,7 +162,6 @@ namespace Navigator
                 m_Timer.Start();
         }
         
-        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override void Stop()
         {
             base.Stop();
@@ -201,7 +184,6 @@ namespace Navigator
                 m_Event.Reset();
         }
         
-        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public override void Dispose() {
             // Stops the timer before disposing it so no further ticks signal the event.
             if( m_Timer != null ) {

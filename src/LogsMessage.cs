@@ -2,7 +2,6 @@ using System;
 using Interfaces;
 using Common;
 using Navigator.Common;
-using StringNamespace = System.String;
 
 namespace Navigator
 {

@@ -1,7 +1,6 @@
 using System;
 
 using Interfaces;
-using StringNamespace = System.String;
 using DataTypes;
 using Common;
 using Navigator.Common;

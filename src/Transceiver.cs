@@ -6,7 +6,6 @@ using System.Net;
 using System.IO.Compression;
 using Common;
 using Navigator.Common;
-using System.Runtime.CompilerServices;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 
@@ -14,7 +13,6 @@ namespace Navigator
 {
     public static class Transceiver
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static WebClient GetWebClient()
         {
             WebClient client = new WebClient();
@@ -62,7 +60,6 @@ namespace Navigator
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static IOperationResult SendReceive(SendReceiveType type, params object[] parameters)
         {
             IOperationResult result = null;
@@ -128,7 +125,6 @@ namespace Navigator
             return result;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static IOperationResult Download(object url)
         {
             string urlString;
@@ -203,7 +199,6 @@ namespace Navigator
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static IOperationResult DownLoadCount(object urlObject)
         {
             try
@@ -248,7 +243,6 @@ namespace Navigator
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static IOperationResult DownloadZipAppInfo(object urlObject)
         {
             string url;
@@ -303,7 +297,6 @@ namespace Navigator
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static IOperationResult downloadFile(object urlObject)
         {
             try
@@ -345,7 +338,6 @@ namespace Navigator
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static IOperationResult ZipDownLoad(object urlObject)
         {
             try
@@ -405,7 +397,6 @@ namespace Navigator
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static IOperationResult InBoxDownload(object url)
         {
             string urlString;
@@ -468,7 +459,6 @@ namespace Navigator
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static IOperationResult TwentyFive98DownLoad(object url)
         {
             string urlString;
@@ -533,7 +523,6 @@ namespace Navigator
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static IOperationResult FileUpLoad(object headerBytes, object fileBytes, object url)
         {
             Byte[] header;
@@ -598,7 +587,6 @@ namespace Navigator
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static IOperationResult upDateFileZipUpload(object fileBytes, object url)
         {
             Byte[] bytesToSend;
@@ -660,7 +648,6 @@ namespace Navigator
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static IOperationResult DownloadAck(object urlObject)
         {
             try
@@ -697,7 +684,6 @@ namespace Navigator
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static IOperationResult TickerInfo(object urlObject)
         {
 
@@ -750,7 +736,6 @@ namespace Navigator
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] Compress(byte[] uncompressedBytes)
         {
             byte[] comp;
@@ -770,7 +755,6 @@ namespace Navigator
 
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] UnCompress(byte[] compressedBytes, long uncompressedLength)
         {
             if (compressedBytes == null)
@@ -790,13 +774,11 @@ namespace Navigator
             return uncomp;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void GetUploadStatus(object urlObject)
         {
             WebClient wbClient = GetWebClient();
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static OperationResult CheckLoginStatus(object urlObject)
         {
             try

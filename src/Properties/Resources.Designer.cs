@@ -10,13 +10,11 @@ namespace Navigator.Properties {
         
         private static global::System.Globalization.CultureInfo resourceCulture;
 
-        [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         internal Resources() {
         }
 
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
         internal static global::System.Resources.ResourceManager ResourceManager {
-            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get {
                 if( object.ReferenceEquals(resourceMan, null) ) {
                     global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Navigator.Properties.Resources", typeof(Resources).Assembly);
@@ -29,11 +27,9 @@ namespace Navigator.Properties {
         
         [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
         internal static global::System.Globalization.CultureInfo Culture {
-            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             get {
                 return resourceCulture;
             }
-            [global::System.Runtime.CompilerServices.MethodImpl(global::System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
             set {
                 resourceCulture = value;
             }
