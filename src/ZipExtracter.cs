@@ -71,7 +71,7 @@ namespace Navigator
                     // Only rows with a null status or status 0 are processed. Rows already marked
                     // 1 or 2 are skipped, so running this again over the same table does not
                     // handle them a second time.
-                    if (filesTable.Rows[index]["STATUS_FLAG"] == System.DBNull.Value || (DataTypes.StatusFlag)filesTable.Rows[index]["STATUS_FLAG"] == 0)
+                    if (filesTable.Rows[index]["STATUS_FLAG"] == System.DBNull.Value || (DataTypes.StatusFlag)filesTable.Rows[index]["STATUS_FLAG"] == DataTypes.StatusFlag.Pending)
                     {
                         //get the file path from the row 
                         zipFilePath = filesTable.Rows[index]["FULL_FILE_PATH_"].ToString();
@@ -155,7 +155,7 @@ namespace Navigator
                                                 ex = true;
                                                 filesTable.Rows[index]["DECRYPT_MESSAGE"] = oResult.Message;
                                                 message.DisplayMessage = filesTable.Rows[index]["FULL_FILE_PATH_"].ToString() + " Message : " + oResult.Message;
-                                                filesTable.Rows[index]["STATUS_FLAG"] = (DataTypes.StatusFlag)1;
+                                                filesTable.Rows[index]["STATUS_FLAG"] = DataTypes.StatusFlag.Failed;
                                                 tempTable.ImportRow(filesTable.Rows[index]);
                                                 tempTable.AcceptChanges();
                                                 string[] deletefiles = Directory.GetFiles(outputPath);
@@ -189,7 +189,7 @@ namespace Navigator
                                                 ex = true;
                                                 filesTable.Rows[index]["DECRYPT_MESSAGE"] = oResult.Message;
                                                 message.DisplayMessage = filesTable.Rows[index]["FULL_FILE_PATH_"].ToString() + " Message : " + oResult.Message;
-                                                filesTable.Rows[index]["STATUS_FLAG"] = (DataTypes.StatusFlag)1;
+                                                filesTable.Rows[index]["STATUS_FLAG"] = DataTypes.StatusFlag.Failed;
                                                 DataRow dr = (DataRow)filesTable.Rows[index];
                                                 tempTable.ImportRow(dr);
                                                 tempTable.AcceptChanges();
@@ -219,7 +219,7 @@ namespace Navigator
                                     ex = true;
                                     filesTable.Rows[index]["DECRYPT_MESSAGE"] = oResult.Message;
                                     message.DisplayMessage = "Something went wrong while decompressing the file.";
-                                    filesTable.Rows[index]["STATUS_FLAG"] = (DataTypes.StatusFlag)1;
+                                    filesTable.Rows[index]["STATUS_FLAG"] = DataTypes.StatusFlag.Failed;
                                     DataRow dr = (DataRow)filesTable.Rows[index];
                                     tempTable.ImportRow(dr);
                                     tempTable.AcceptChanges();
@@ -232,7 +232,7 @@ namespace Navigator
                                 ex = true;
                                 filesTable.Rows[index]["DECRYPT_MESSAGE"] = oResult.Message;
                                 message.DisplayMessage = "Something went wrong while decompressing the file.";
-                                filesTable.Rows[index]["STATUS_FLAG"] = (DataTypes.StatusFlag)1;
+                                filesTable.Rows[index]["STATUS_FLAG"] = DataTypes.StatusFlag.Failed;
                                 DataRow dr = (DataRow)filesTable.Rows[index];
                                 tempTable.ImportRow(dr);
                                 tempTable.AcceptChanges();
@@ -271,7 +271,7 @@ namespace Navigator
                                         filesTable.Rows[index]["DECRYPT_MESSAGE"] = oResult.Message;
                                         message.DisplayMessage = filesTable.Rows[index]["FULL_FILE_PATH_"].ToString() + " Message : " + oResult.Message;
                                         manager.LogsAddedMethod(null, new UsableEventArgs(message));
-                                        filesTable.Rows[index]["STATUS_FLAG"] = (DataTypes.StatusFlag)1;
+                                        filesTable.Rows[index]["STATUS_FLAG"] = DataTypes.StatusFlag.Failed;
                                         ex = true;
                                         fileErrorOccured = true;
                                         tempTable.ImportRow(filesTable.Rows[index]);
@@ -304,7 +304,7 @@ namespace Navigator
                                                 ex = true;
                                                 filesTable.Rows[index]["DECRYPT_MESSAGE"] = oResult.Message;
                                                 message.DisplayMessage = filesTable.Rows[index]["FULL_FILE_PATH_"].ToString() + " Message : " + oResult.Message;
-                                                filesTable.Rows[index]["STATUS_FLAG"] = (DataTypes.StatusFlag)1;
+                                                filesTable.Rows[index]["STATUS_FLAG"] = DataTypes.StatusFlag.Failed;
                                                 checkForHeader = true;
                                             }
                                             // Only senders listed in the licensed sender
@@ -317,7 +317,7 @@ namespace Navigator
                                                 ex = true;
                                                 filesTable.Rows[index]["DECRYPT_MESSAGE"] = oResult.Message;
                                                 message.DisplayMessage = filesTable.Rows[index]["FULL_FILE_PATH_"].ToString() + " Message : " + oResult.Message;
-                                                filesTable.Rows[index]["STATUS_FLAG"] = (DataTypes.StatusFlag)1;
+                                                filesTable.Rows[index]["STATUS_FLAG"] = DataTypes.StatusFlag.Failed;
                                                 checkForHeader = true;
                                             }
 
@@ -329,7 +329,7 @@ namespace Navigator
                                             ex = true;
                                             filesTable.Rows[index]["DECRYPT_MESSAGE"] = oResult.Message;
                                             message.DisplayMessage = filesTable.Rows[index]["FULL_FILE_PATH_"].ToString() + " Message : " + oResult.Message;
-                                            filesTable.Rows[index]["STATUS_FLAG"] = (DataTypes.StatusFlag)1;
+                                            filesTable.Rows[index]["STATUS_FLAG"] = DataTypes.StatusFlag.Failed;
                                             // A line without enough header parts stops checking
                                             // this file and rejects the archive like a bad sender.
                                             checkForHeader = true;
@@ -380,7 +380,7 @@ namespace Navigator
                                         ex = true;
                                         filesTable.Rows[index]["DECRYPT_MESSAGE"] = oResult.Message;
                                         message.DisplayMessage = filesTable.Rows[index]["FULL_FILE_PATH_"].ToString() + " Message : " + oResult.Message;
-                                        filesTable.Rows[index]["STATUS_FLAG"] = (DataTypes.StatusFlag)1;
+                                        filesTable.Rows[index]["STATUS_FLAG"] = DataTypes.StatusFlag.Failed;
                                         DataRow dr = (DataRow)filesTable.Rows[index];
                                         tempTable.ImportRow(dr);
                                         tempTable.AcceptChanges();
@@ -430,7 +430,7 @@ namespace Navigator
                                         localFileTable.Rows[count]["DECRYPT_MESSAGE"] = oResult.Message;
                                         message.DisplayMessage = localFileTable.Rows[count]["FULL_FILE_PATH_"].ToString() + " Message : " + oResult.Message;
                                         manager.LogsAddedMethod(null, new UsableEventArgs(message));
-                                        localFileTable.Rows[count]["STATUS_FLAG"] = (DataTypes.StatusFlag)1;
+                                        localFileTable.Rows[count]["STATUS_FLAG"] = DataTypes.StatusFlag.Failed;
                                         ex = true;
                                         DataRow dr = (DataRow)localFileTable.Rows[count];
                                         tempTable.ImportRow(dr);
@@ -518,22 +518,22 @@ namespace Navigator
                                                 {
                                                     splitTable.Rows[splitTable.Rows.Count - 1]["DECRYPT_MESSAGE"] = "Resource file unzipped successfully";
                                                     message.DisplayMessage = splitTable.Rows[splitTable.Rows.Count - 1]["FULL_FILE_PATH_"].ToString() + " Message : Resource file unzipped successfully";
-                                                    splitTable.Rows[splitTable.Rows.Count - 1]["STATUS_FLAG"] = (DataTypes.StatusFlag)2;
+                                                    splitTable.Rows[splitTable.Rows.Count - 1]["STATUS_FLAG"] = DataTypes.StatusFlag.Signed;
                                                     tempTable.Rows[tempTable.Rows.Count - 1]["DECRYPT_MESSAGE"] = "Resource file unzipped successfully";
                                                     message.DisplayMessage = tempTable.Rows[tempTable.Rows.Count - 1]["FULL_FILE_PATH_"].ToString() + " Message : Resource file unzipped successfully";
-                                                    tempTable.Rows[tempTable.Rows.Count - 1]["STATUS_FLAG"] = (DataTypes.StatusFlag)2;
+                                                    tempTable.Rows[tempTable.Rows.Count - 1]["STATUS_FLAG"] = DataTypes.StatusFlag.Signed;
                                                 }
                                                 else
                                                 {
                                                     splitTable.Rows[splitTable.Rows.Count - 1]["DECRYPT_MESSAGE"] = oResult.Message;
                                                     message.DisplayMessage = splitTable.Rows[splitTable.Rows.Count - 1]["FULL_FILE_PATH_"].ToString() + " Message : " + oResult.Message;
                                                     manager.LogsAddedMethod(null, new UsableEventArgs(message));
-                                                    splitTable.Rows[splitTable.Rows.Count - 1]["STATUS_FLAG"] = (DataTypes.StatusFlag)1;
+                                                    splitTable.Rows[splitTable.Rows.Count - 1]["STATUS_FLAG"] = DataTypes.StatusFlag.Failed;
                                                     ex = true;
                                                     fileErrorOccured = true;
                                                     tempTable.Rows[tempTable.Rows.Count - 1]["DECRYPT_MESSAGE"] = oResult.Message;
                                                     message.DisplayMessage = tempTable.Rows[tempTable.Rows.Count - 1]["FULL_FILE_PATH_"].ToString() + " Message : " + oResult.Message;
-                                                    tempTable.Rows[tempTable.Rows.Count - 1]["STATUS_FLAG"] = (DataTypes.StatusFlag)1;
+                                                    tempTable.Rows[tempTable.Rows.Count - 1]["STATUS_FLAG"] = DataTypes.StatusFlag.Failed;
                                                 }
                                             }
                                             catch (Exception exp)
@@ -560,7 +560,7 @@ namespace Navigator
                                         {
                                             localFileTable.Rows[count]["DECRYPT_MESSAGE"] = "Resource file unzipped successfully";
                                             message.DisplayMessage = localFileTable.Rows[count]["FULL_FILE_PATH_"].ToString() + " Message : Resource file unzipped successfully";
-                                            localFileTable.Rows[count]["STATUS_FLAG"] = (DataTypes.StatusFlag)2;
+                                            localFileTable.Rows[count]["STATUS_FLAG"] = DataTypes.StatusFlag.Signed;
                                             // The unpacked file's own row is added to the results
                                             // as well as the archive's summary row below.
                                             tempTable.ImportRow(localFileTable.Rows[count]);
@@ -571,7 +571,7 @@ namespace Navigator
                                             localFileTable.Rows[count]["DECRYPT_MESSAGE"] = oResult.Message;
                                             message.DisplayMessage = localFileTable.Rows[count]["FULL_FILE_PATH_"].ToString() + " Message : " + oResult.Message;
                                             manager.LogsAddedMethod(null, new UsableEventArgs(message));
-                                            localFileTable.Rows[count]["STATUS_FLAG"] = (DataTypes.StatusFlag)1;
+                                            localFileTable.Rows[count]["STATUS_FLAG"] = DataTypes.StatusFlag.Failed;
                                             ex = true;
                                             fileErrorOccured = true;
                                             tempTable.ImportRow(localFileTable.Rows[count]);
@@ -585,7 +585,7 @@ namespace Navigator
                                         localFileTable.Rows[count]["DECRYPT_MESSAGE"] = oResult.Message;
                                         message.DisplayMessage = localFileTable.Rows[count]["FULL_FILE_PATH_"].ToString() + " Message : " + oResult.Message;
                                         manager.LogsAddedMethod(null, new UsableEventArgs(message));
-                                        localFileTable.Rows[count]["STATUS_FLAG"] = (DataTypes.StatusFlag)1;
+                                        localFileTable.Rows[count]["STATUS_FLAG"] = DataTypes.StatusFlag.Failed;
                                         ex = true;
                                         DataRow dr3 = (DataRow)localFileTable.Rows[count];
                                         tempTable.ImportRow(dr3);
@@ -603,7 +603,7 @@ namespace Navigator
                                 filesTable.Rows[index]["DECRYPT_MESSAGE"] = oResult.Message;
                                 message.DisplayMessage = filesTable.Rows[index]["FULL_FILE_PATH_"].ToString() + " Message : " + oResult.Message;
                                 manager.LogsAddedMethod(null, new UsableEventArgs(message));
-                                filesTable.Rows[index]["STATUS_FLAG"] = (DataTypes.StatusFlag)1;
+                                filesTable.Rows[index]["STATUS_FLAG"] = DataTypes.StatusFlag.Failed;
                                 ex = true;
                                 tempTable.ImportRow(filesTable.Rows[index]);
                                 tempTable.AcceptChanges();
@@ -615,7 +615,7 @@ namespace Navigator
                                     oResult.Message = "Resource file unzipped successfully";
                                     filesTable.Rows[index]["DECRYPT_MESSAGE"] = oResult.Message;
                                     message.DisplayMessage = filesTable.Rows[index]["FULL_FILE_PATH_"].ToString() + " Message : Resource file unzipped successfully";
-                                    filesTable.Rows[index]["STATUS_FLAG"] = (DataTypes.StatusFlag)2;
+                                    filesTable.Rows[index]["STATUS_FLAG"] = DataTypes.StatusFlag.Signed;
                                     tempTable.ImportRow(filesTable.Rows[index]);
                                     tempTable.AcceptChanges();
                                 }
@@ -625,7 +625,7 @@ namespace Navigator
                                     filesTable.Rows[index]["DECRYPT_MESSAGE"] = oResult.Message;
                                     message.DisplayMessage = filesTable.Rows[index]["FULL_FILE_PATH_"].ToString() + " Message : " + oResult.Message;
                                     manager.LogsAddedMethod(null, new UsableEventArgs(message));
-                                    filesTable.Rows[index]["STATUS_FLAG"] = (DataTypes.StatusFlag)1;
+                                    filesTable.Rows[index]["STATUS_FLAG"] = DataTypes.StatusFlag.Failed;
                                     ex = true;
                                     tempTable.ImportRow(filesTable.Rows[index]);
                                     tempTable.AcceptChanges();
