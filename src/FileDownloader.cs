@@ -64,10 +64,10 @@ namespace Navigator
             iOperationResult = Transceiver.SendReceive(SendReceiveType.DOWNLOAD_FILE_LIST, LicenseConstants.Instance.DownloadPortalURL + ";" + "Type" + ";" + LicenseConstants.Instance.EntityCode + ";" +
                             (int)LicenseConstants.Instance.EntityType + ";" +
                             Configuration.Instance.InboxDateTicks + ";" +
-                            ((string)strMessageType.ToString()).Trim() + ";" +
+                            strMessageType.Trim() + ";" +
                             Convert.ToInt32(Configuration.Instance.AutoMode).ToString());
 
-            if ((bool)iOperationResult.Success)
+            if (iOperationResult.Success)
             {
                 saArray = (string[])iOperationResult.Obj;
                 for (int i = 0; i < saArray.Length; i++)
@@ -97,9 +97,9 @@ namespace Navigator
                     opeTrasactieresult = Transceiver.SendReceive(SendReceiveType.DOWNLOAD_FILE, LicenseConstants.Instance.DownloadPortalURL + ";" + "Type" + ";" + LicenseConstants.Instance.EntityCode + ";" +
                             (int)LicenseConstants.Instance.EntityType + ";" +
                             Configuration.Instance.InboxDateTicks + ";" +
-                            sa[1] + ";" + ((string)strMessageType.ToString()).Trim());
+                            sa[1] + ";" + strMessageType.Trim());
 
-                    if ((bool)opeTrasactieresult.Success)
+                    if (opeTrasactieresult.Success)
                     {
                         // The reply is read as [buffer, file length, value for the envelope
                         // write]. The same buffer is written twice below: once from offset 0 with
@@ -112,7 +112,7 @@ namespace Navigator
                         // ASCII turns any byte above 127 into '?', while the file itself is
                         // written from the raw bytes.
                         strReceivedString = Encoding.ASCII.GetString(data);
-                        strHostIP = (string)Configuration.Instance.DownloadFolder;
+                        strHostIP = Configuration.Instance.DownloadFolder;
                         // The folder date comes from the ticks in the list entry, not from today
                         // or from InboxDateTicks.
                         dt = new DateTime(long.Parse(sa[0]));
@@ -120,7 +120,7 @@ namespace Navigator
                         // Path is DownloadFolder/yyyyMMdd/<type read from the content>.
                         strTempString = GenericFunctions.GetFolderPath(strHostIP + Path.AltDirectorySeparatorChar + dt.ToString("yyyyMMdd") + Path.AltDirectorySeparatorChar + GenericFunctions.GetMessageType(strReceivedString));
                         // Convert.ToInt32 throws OverflowException for lengths above int.MaxValue.
-                        GenericFunctions.WriteFileData(strTempString + Path.DirectorySeparatorChar + sa[1], data, 0, Convert.ToInt32(longlength.ToString()));
+                        GenericFunctions.WriteFileData(strTempString + Path.DirectorySeparatorChar + sa[1], data, 0, Convert.ToInt32(longlength));
 
                         logsMessage = new LogsMessage();
                         logsMessage.DisplayMessage = "File " + sa[1] + " downloaded successfully.";
@@ -130,7 +130,7 @@ namespace Navigator
                         // The "_Envelope" suffix is inserted four characters from the end, so
                         // "ABC.xml" becomes "ABC_Envelope.xml". Names shorter than four characters
                         // make Insert throw.
-                        GenericFunctions.WriteFileData(strTempString + Path.DirectorySeparatorChar + sa[1].Insert(sa[1].Length - 4, "_Envelope"), data, Convert.ToInt32(longlength.ToString()), Convert.ToInt32(longlastmodificationdate.ToString()));
+                        GenericFunctions.WriteFileData(strTempString + Path.DirectorySeparatorChar + sa[1].Insert(sa[1].Length - 4, "_Envelope"), data, Convert.ToInt32(longlength), Convert.ToInt32(longlastmodificationdate));
 
                         logsMessage = new LogsMessage();
                         logsMessage.DisplayMessage = "Envelope of file " + sa[1] + " downloaded successfully.";
@@ -142,12 +142,12 @@ namespace Navigator
                         // not checked.
                         Transceiver.SendReceive(SendReceiveType.DOWNLOAD_ACK, LicenseConstants.Instance.DownloadPortalURL + ";" + "Type" + ";" + LicenseConstants.Instance.EntityCode + ";" +
                             (int)LicenseConstants.Instance.EntityType + ";" +
-                            sa[1] + ";" + ((string)strMessageType.ToString()).Trim());
+                            sa[1] + ";" + strMessageType.Trim());
                     }
                     else
                     {
                         logsMessage = new LogsMessage();
-                        logsMessage.DisplayMessage = opeTrasactieresult.Message.ToString() + " : " + sa[1].ToString();
+                        logsMessage.DisplayMessage = opeTrasactieresult.Message.ToString() + " : " + sa[1];
                         logsMessage.LogMessageType = STPConstants.LogMessageType.Error;
                         WriteToLog(logsMessage);
                     }
@@ -202,11 +202,11 @@ namespace Navigator
                             Configuration.Instance.InboxDateTicks + ";" +
                             Convert.ToInt32(Configuration.Instance.AutoMode).ToString());
 
-                long Delv = Convert.ToInt64(Configuration.Instance.InboxDateTicks);
+                long Delv = Configuration.Instance.InboxDateTicks;
                 DateTime date = new DateTime(Delv);
                 string dt1 = date.ToString("yyyy-MM-dd HH:mm:ss tt");
 
-                if ((bool)iOperationResult.Success)
+                if (iOperationResult.Success)
                 {
                     LogsMessage logsMessage1 = new LogsMessage();
                     logsMessage1.DisplayMessage = ("Last Sychronized Date time is " + dt1 + " No of files are " + iOperationResult.Message.ToString());
@@ -270,7 +270,7 @@ namespace Navigator
         {
             // Uses the same setting as TimerInterval, read as milliseconds. This blocks the
             // handler's thread for the whole pause.
-            Thread.Sleep(Convert.ToInt32(LicenseConstants.Instance.DownloadTimer));
+            Thread.Sleep(LicenseConstants.Instance.DownloadTimer);
             return;
         }
 
@@ -297,7 +297,7 @@ namespace Navigator
                             LicenseConstants.Instance.UserId + ";" +
                             Configuration.Instance.InboxDateTicks);
 
-            if ((bool)iOperationResult.Success)
+            if (iOperationResult.Success)
             {
                 strReceivedString = Encoding.ASCII.GetString((byte[])iOperationResult.Obj);
                 // Everything from the first "##" onward is dropped before saving, so "a;b##x" is
@@ -307,8 +307,8 @@ namespace Navigator
                     strReceivedString = strReceivedString.Remove(strReceivedString.IndexOf("##"));
                 }
 
-                strDownloadFolder = (string)Configuration.Instance.DownloadFolder;
-                dt = new DateTime(Convert.ToInt64(Configuration.Instance.InboxDateTicks));
+                strDownloadFolder = Configuration.Instance.DownloadFolder;
+                dt = new DateTime(Configuration.Instance.InboxDateTicks);
                 // The folder is dated by InboxDateTicks, but the file name below uses the current
                 // local time. Two saves within the same second share a name.
                 strTempString = GenericFunctions.GetFolderPath(strDownloadFolder + Path.AltDirectorySeparatorChar + dt.ToString("yyyyMMdd") + Path.AltDirectorySeparatorChar + "Inbox");
@@ -316,10 +316,10 @@ namespace Navigator
 
                 // ASCII gives one byte per character, so the string length equals the byte count
                 // written.
-                GenericFunctions.WriteFileData(strTempString + Path.DirectorySeparatorChar + strFileName.ToString() + ".txt", Encoding.ASCII.GetBytes(strReceivedString), 0, strReceivedString.Length);
+                GenericFunctions.WriteFileData(strTempString + Path.DirectorySeparatorChar + strFileName + ".txt", Encoding.ASCII.GetBytes(strReceivedString), 0, strReceivedString.Length);
 
                 logsMessage = new LogsMessage();
-                logsMessage.DisplayMessage = "Inbox file " + strFileName.ToString() + " downloaded successfully.";
+                logsMessage.DisplayMessage = "Inbox file " + strFileName + " downloaded successfully.";
                 logsMessage.LogMessageType = STPConstants.LogMessageType.Hierarchy;
                 WriteToLog(logsMessage);
             }
@@ -358,7 +358,7 @@ namespace Navigator
                             (int)LicenseConstants.Instance.EntityType + ";" +
                             Configuration.Instance.InboxDateTicks + ";");
 
-            if ((bool)iOperationResult.Success)
+            if (iOperationResult.Success)
             {
                 strReceivedString = Encoding.ASCII.GetString((byte[])iOperationResult.Obj);
                 if (strReceivedString.Contains("##"))
@@ -366,12 +366,12 @@ namespace Navigator
                     strReceivedString = strReceivedString.Remove(strReceivedString.IndexOf("##"));
                 }
 
-                strDownloadFolder = (string)Configuration.Instance.DownloadFolder;
-                dt = new DateTime(Convert.ToInt64(Configuration.Instance.InboxDateTicks));
+                strDownloadFolder = Configuration.Instance.DownloadFolder;
+                dt = new DateTime(Configuration.Instance.InboxDateTicks);
                 strTempString = GenericFunctions.GetFolderPath(strDownloadFolder + Path.AltDirectorySeparatorChar + dt.ToString("yyyyMMdd") + Path.AltDirectorySeparatorChar + "CSV");
                 strFileName = LicenseConstants.Instance.EntityCode + "_CSV_" + DateTime.Now.ToString("yyyyMMdd") + "_" + DateTime.Now.ToString("HHmmss");
 
-                GenericFunctions.WriteFileData(strTempString + Path.DirectorySeparatorChar + strFileName.ToString() + ".csv", Encoding.ASCII.GetBytes(strReceivedString), 0, strReceivedString.Length);
+                GenericFunctions.WriteFileData(strTempString + Path.DirectorySeparatorChar + strFileName + ".csv", Encoding.ASCII.GetBytes(strReceivedString), 0, strReceivedString.Length);
 
                 // Sent only after the CSV has been written. Its result is ignored.
                 Transceiver.SendReceive(SendReceiveType.DOWNLOAD_598, LicenseConstants.Instance.CSVDownloadPortalURL + ";" + "Ack" + ";" + LicenseConstants.Instance.EntityCode + ";" +
@@ -379,7 +379,7 @@ namespace Navigator
                             Configuration.Instance.InboxDateTicks + ";");
 
                 logsMessage = new LogsMessage();
-                logsMessage.DisplayMessage = "CSV file " + strFileName.ToString() + " downloaded successfully.";
+                logsMessage.DisplayMessage = "CSV file " + strFileName + " downloaded successfully.";
                 logsMessage.LogMessageType = STPConstants.LogMessageType.Hierarchy;
                 WriteToLog(logsMessage);
             }

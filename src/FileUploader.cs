@@ -141,7 +141,7 @@ namespace Navigator
                             // The content is trimmed and split on "~", and empty pieces are
                             // dropped, so "a~~b~" counts as 2 entries. More than 50 entries sends
                             // the file to history with no validation or upload.
-                            string[] strRules = GenericFunctions.ReadFileData(strFile).ToString().Trim().Split(new string[] { "~" }, StringSplitOptions.RemoveEmptyEntries);
+                            string[] strRules = GenericFunctions.ReadFileData(strFile).Trim().Split(new string[] { "~" }, StringSplitOptions.RemoveEmptyEntries);
                             if (strRules.Length > 50)
                             {
                                 logMessage = new LogsMessage();
@@ -570,14 +570,14 @@ namespace Navigator
                                 strMessageType = MessageType.Invoice.ToString();
                             }
 
-                            string strData = GenericFunctions.ReadFileData(strHeaderFiles[i].ToString());
+                            string strData = GenericFunctions.ReadFileData(strHeaderFiles[i]);
                             bool isValidCSV = false;
                             // IsValidCSVHeader also reports through isValidCSV, which is passed
                             // unchanged to CreateFile.
                             if (Convertor.IsValidCSVHeader(strData, strMessageType, ref isValidCSV))
                             {
                                 logMessage = new LogsMessage();
-                                logMessage.DisplayMessage = ResourceStrings.ResourceStrings.TBvpeCfHS(6670) + strHeaderFiles[i].ToString() +
+                                logMessage.DisplayMessage = ResourceStrings.ResourceStrings.TBvpeCfHS(6670) + strHeaderFiles[i] +
                                                             ResourceStrings.ResourceStrings.TBvpeCfHS(6714);
                                 logMessage.LogMessageType = LogMessageType.SUCCESS;
                                 WriteToLog(logMessage);
@@ -590,7 +590,7 @@ namespace Navigator
                                 {
                                     // Only the text before the first dot is kept: "orders.v1.csv"
                                     // gives "orders".
-                                    string strfileName = GenericFunctions.GetFileName(strHeaderFiles[i].ToString()).Split(new char[] { '.' })[0].ToString();
+                                    string strfileName = GenericFunctions.GetFileName(strHeaderFiles[i]).Split(new char[] { '.' })[0];
 
                                     // Create file for the converted data.
                                     string strFilePath = string.Concat(new string[] {
@@ -621,7 +621,7 @@ namespace Navigator
 
                                     // Write log
                                     logMessage = new LogsMessage();
-                                    logMessage.DisplayMessage = ResourceStrings.ResourceStrings.TBvpeCfHS(6902) + strHeaderFiles[i].ToString() +
+                                    logMessage.DisplayMessage = ResourceStrings.ResourceStrings.TBvpeCfHS(6902) + strHeaderFiles[i] +
                                                                 ResourceStrings.ResourceStrings.TBvpeCfHS(6924) + strFilePath;
                                     logMessage.LogMessageType = LogMessageType.SUCCESS;
                                     WriteToLog(logMessage);
@@ -642,14 +642,14 @@ namespace Navigator
                                         DateTime.Now.ToString(ResourceStrings.ResourceStrings.TBvpeCfHS(7056)),
                                         ResourceStrings.ResourceStrings.TBvpeCfHS(7076),
                                         DateTime.Now.ToString(ResourceStrings.ResourceStrings.TBvpeCfHS(7082)),
-                                        Path.GetExtension(strHeaderFiles[i].ToString()) });
+                                        Path.GetExtension(strHeaderFiles[i]) });
                                     // The header file is archived under a new name made of that
                                     // text, two formatted timestamps and its original extension.
-                                    GenericFunctions.MoveFile(strArchivPath, strHeaderFiles[i].ToString(), strArchivName);
+                                    GenericFunctions.MoveFile(strArchivPath, strHeaderFiles[i], strArchivName);
 
                                     //Write log and continue
                                     logMessage = new LogsMessage();
-                                    logMessage.DisplayMessage = ResourceStrings.ResourceStrings.TBvpeCfHS(7104) + strHeaderFiles[i].ToString() +
+                                    logMessage.DisplayMessage = ResourceStrings.ResourceStrings.TBvpeCfHS(7104) + strHeaderFiles[i] +
                                                                 ResourceStrings.ResourceStrings.TBvpeCfHS(7126) + strArchivPath;
                                     logMessage.LogMessageType = LogMessageType.SUCCESS;
                                     WriteToLog(logMessage);
@@ -659,13 +659,13 @@ namespace Navigator
                                     if (strValidXml != "")
                                     {
                                         logMessage = new LogsMessage();
-                                        logMessage.DisplayMessage = strValidXml + strHeaderFiles[i].ToString();
+                                        logMessage.DisplayMessage = strValidXml + strHeaderFiles[i];
                                         logMessage.LogMessageType = LogMessageType.FAILURE;
                                         WriteToLog(logMessage);
                                     }
 
                                     logMessage = new LogsMessage();
-                                    logMessage.DisplayMessage = ResourceStrings.ResourceStrings.TBvpeCfHS(7164) + strHeaderFiles[i].ToString() +
+                                    logMessage.DisplayMessage = ResourceStrings.ResourceStrings.TBvpeCfHS(7164) + strHeaderFiles[i] +
                                                                 ResourceStrings.ResourceStrings.TBvpeCfHS(7234);
                                     logMessage.LogMessageType = LogMessageType.FAILURE;
                                     WriteToLog(logMessage);
@@ -678,16 +678,16 @@ namespace Navigator
                                     }
 
                                     string failureName = string.Concat(new string[] {
-                                        Path.GetFileNameWithoutExtension(strHeaderFiles[i].ToString()),
+                                        Path.GetFileNameWithoutExtension(strHeaderFiles[i]),
                                         ResourceStrings.ResourceStrings.TBvpeCfHS(7320),
                                         DateTime.Now.ToString(ResourceStrings.ResourceStrings.TBvpeCfHS(7326)),
                                         ResourceStrings.ResourceStrings.TBvpeCfHS(7346),
                                         DateTime.Now.ToString(ResourceStrings.ResourceStrings.TBvpeCfHS(7352)),
-                                        Path.GetExtension(strHeaderFiles[i].ToString()) });
-                                    GenericFunctions.MoveFile(failurePath, strHeaderFiles[i].ToString(), failureName);
+                                        Path.GetExtension(strHeaderFiles[i]) });
+                                    GenericFunctions.MoveFile(failurePath, strHeaderFiles[i], failureName);
 
                                     logMessage = new LogsMessage();
-                                    logMessage.DisplayMessage = ResourceStrings.ResourceStrings.TBvpeCfHS(7374) + strHeaderFiles[i].ToString() +
+                                    logMessage.DisplayMessage = ResourceStrings.ResourceStrings.TBvpeCfHS(7374) + strHeaderFiles[i] +
                                                                 ResourceStrings.ResourceStrings.TBvpeCfHS(7396) + failurePath;
                                     logMessage.LogMessageType = LogMessageType.FAILURE;
                                     WriteToLog(logMessage);
@@ -696,7 +696,7 @@ namespace Navigator
                             else
                             {
                                 logMessage = new LogsMessage();
-                                logMessage.DisplayMessage = ResourceStrings.ResourceStrings.TBvpeCfHS(7434) + strHeaderFiles[i].ToString();
+                                logMessage.DisplayMessage = ResourceStrings.ResourceStrings.TBvpeCfHS(7434) + strHeaderFiles[i];
                                 logMessage.LogMessageType = LogMessageType.FAILURE;
                                 WriteToLog(logMessage);
 
@@ -706,10 +706,10 @@ namespace Navigator
                                 {
                                     Directory.CreateDirectory(failurePath);
                                 }
-                                GenericFunctions.MoveFile(failurePath, strHeaderFiles[i].ToString(), GenericFunctions.GetFileName(strHeaderFiles[i].ToString()));
+                                GenericFunctions.MoveFile(failurePath, strHeaderFiles[i], GenericFunctions.GetFileName(strHeaderFiles[i]));
 
                                 logMessage = new LogsMessage();
-                                logMessage.DisplayMessage = strHeaderFiles[i].ToString() + ResourceStrings.ResourceStrings.TBvpeCfHS(7550) + failurePath +
+                                logMessage.DisplayMessage = strHeaderFiles[i] + ResourceStrings.ResourceStrings.TBvpeCfHS(7550) + failurePath +
                                                             ResourceStrings.ResourceStrings.TBvpeCfHS(7628);
                                 logMessage.LogMessageType = LogMessageType.SUCCESS;
                                 WriteToLog(logMessage);
@@ -1028,7 +1028,7 @@ namespace Navigator
                     // Every send, retries included, first sleeps UploadTimer milliseconds, and
                     // each retry adds another 1000 ms. With UploadTimer at 3000, a file that fails
                     // every time gets four sends and waits about 4 × 3000 + 3 × 1000 = 15000 ms.
-                    Thread.Sleep(Convert.ToInt32(LicenseConstants.Instance.UploadTimer));
+                    Thread.Sleep(LicenseConstants.Instance.UploadTimer);
 
                     // Both files are read whole into memory. The limits in ProcessObject bound
                     // their size: 2 MB for text and zip files, MaxFileSize for a plain CSV.
@@ -1114,7 +1114,7 @@ namespace Navigator
                     else
                         msg = msg + ResourceStrings.ResourceStrings.TBvpeCfHS(10440) + string.Empty;
 
-                    Thread.Sleep(Convert.ToInt32(LicenseConstants.Instance.UploadTimer));
+                    Thread.Sleep(LicenseConstants.Instance.UploadTimer);
 
                     result = Transceiver.SendReceive(SendReceiveType.ZIPUPLOAD,
                         new object[] { File.ReadAllBytes(strfilepath), msg });

@@ -176,7 +176,7 @@ namespace Navigator
             {
                 // The name comes from the last segment of outputPath. For example, C:\Out\Batch
                 // gives C:\Out\Batch\Batch_<yyyy-MM-dd_HHmmss>_Package.ibsz.
-                XCeedCompressor.ZipFileName = outputPath + @"\" + outputPath.Remove(0, outputPath.LastIndexOf(@"\") + 1).ToString() + "_" + DateTime.Now.ToString("yyyy-MM-dd_HHmmss") + "_Package.ibsz";
+                XCeedCompressor.ZipFileName = outputPath + @"\" + outputPath.Remove(0, outputPath.LastIndexOf(@"\") + 1) + "_" + DateTime.Now.ToString("yyyy-MM-dd_HHmmss") + "_Package.ibsz";
                 XCeedCompressor.Zip();
             }
 

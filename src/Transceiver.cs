@@ -149,8 +149,7 @@ namespace Navigator
 
                 bytesRec = client.DownloadData(urlString);
 
-                strRec = string.Empty;
-                strRec += Encoding.ASCII.GetString(bytesRec);
+                strRec = Encoding.ASCII.GetString(bytesRec);
                 strRec = strRec.Substring(0, strRec.IndexOf("0x1A"));
 
                 splits = strRec.Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
@@ -160,7 +159,7 @@ namespace Navigator
                 if (strRec.Contains("Transient Error") || strRec.Contains("Runtime Error"))
                 {
                     result.Success = false;
-                    result.Message = splits[0].ToString();
+                    result.Message = splits[0];
 
                 }
                 else
@@ -177,7 +176,7 @@ namespace Navigator
 
                     result.Success = true;
                     result.Obj = new object[] { uncompressb, lenData, initVecStr, compressLen, Key };
-                    result.Message = Encoding.ASCII.GetString(uncompressb).ToString();
+                    result.Message = Encoding.ASCII.GetString(uncompressb);
                 }
 
                 return result;
@@ -211,16 +210,16 @@ namespace Navigator
 
                 OperationResult res = new OperationResult();
 
-                if (result.Remove(result.IndexOf("0x1A")).Trim().ToString().Length > 0)
+                if (result.Remove(result.IndexOf("0x1A")).Trim().Length > 0)
                 {
-                    int fCount = Convert.ToInt32(result.Remove(result.IndexOf("0x1A")).Trim().ToString());
+                    int fCount = Convert.ToInt32(result.Remove(result.IndexOf("0x1A")).Trim());
                     res.Success = true;
                     res.Message = fCount.ToString();
                 }
                 else
                 {
                     res.Success = false;
-                    res.ErrorMsg = "Download Error" + result.Remove(result.IndexOf("0x1A")).Trim().ToString();
+                    res.ErrorMsg = "Download Error" + result.Remove(result.IndexOf("0x1A")).Trim();
                     res.Message = "Download Error";
                 }
 
@@ -262,8 +261,7 @@ namespace Navigator
 
                 bytesRec = wbClient.DownloadData(url);
 
-                strRec = string.Empty;
-                strRec += Encoding.ASCII.GetString(bytesRec);
+                strRec = Encoding.ASCII.GetString(bytesRec);
                 strRec = strRec.Substring(0, strRec.IndexOf("0x1A"));
 
                 splits = strRec.Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
@@ -271,7 +269,7 @@ namespace Navigator
                 if (strRec.Contains("Transient Error") || strRec.Contains("Runtime Error"))
                 {
                     result.Success = false;
-                    result.Message = splits[0].ToString();
+                    result.Message = splits[0];
                 }
                 else
                 {
@@ -313,7 +311,7 @@ namespace Navigator
                 if (result.Contains("Transient Error") || result.Contains("Runtime Error"))
                 {
                     OperationResult badresult = new OperationResult(false);
-                    badresult.Message = splits[0].ToString();
+                    badresult.Message = splits[0];
                     return badresult;
                 }
 
@@ -348,8 +346,7 @@ namespace Navigator
 
                 byte[] brSize = wbClient.DownloadData(url);
 
-                string strSize = string.Empty;
-                strSize += Encoding.ASCII.GetString(brSize);
+                string strSize = Encoding.ASCII.GetString(brSize);
                 strSize = strSize.Substring(0, strSize.IndexOf("0x1A"));
 
                 string[] splits = strSize.Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
@@ -360,7 +357,7 @@ namespace Navigator
                 {
 
                     result.Success = false;
-                    result.Message = splits[0].ToString();
+                    result.Message = splits[0];
                     return result;
                 }
 
@@ -376,7 +373,7 @@ namespace Navigator
 
                 result.Success = true;
                 result.Obj = new object[3] { uncompressedBytes, sizeData, compressLen };
-                result.Message = Encoding.ASCII.GetString(uncompressedBytes).ToString();
+                result.Message = Encoding.ASCII.GetString(uncompressedBytes);
 
                 return result;
             }
@@ -416,8 +413,7 @@ namespace Navigator
 
                 bytesRec = client.DownloadData(urlString);
 
-                strRec = string.Empty;
-                strRec += Encoding.ASCII.GetString(bytesRec);
+                strRec = Encoding.ASCII.GetString(bytesRec);
                 strRec = strRec.Substring(0, strRec.IndexOf("0x1A"));
 
                 splits = strRec.Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
@@ -427,7 +423,7 @@ namespace Navigator
                 if (strRec.Contains("Transient Error") || strRec.Contains("Runtime Error"))
                 {
                     result.Success = false;
-                    result.Message = splits[0].ToString();
+                    result.Message = splits[0];
 
                 }
                 else
@@ -478,8 +474,7 @@ namespace Navigator
 
                 bytesRec = client.DownloadData(urlString);
 
-                strRec = string.Empty;
-                strRec += Encoding.ASCII.GetString(bytesRec);
+                strRec = Encoding.ASCII.GetString(bytesRec);
                 strRec = strRec.Substring(0, strRec.IndexOf("0x1A"));
 
                 splits = strRec.Split(new string[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries);
@@ -489,7 +484,7 @@ namespace Navigator
                 if (strRec.Contains("Transient Error") || strRec.Contains("Runtime Error"))
                 {
                     result.Success = false;
-                    result.Message = splits[0].ToString();
+                    result.Message = splits[0];
 
                 }
                 else
@@ -547,7 +542,7 @@ namespace Navigator
 
                 bytesToSend = Compress(combined);
 
-                byte[] bytesResult = (byte[])wbClient.UploadData(urlBuld.Uri, bytesToSend);
+                byte[] bytesResult = wbClient.UploadData(urlBuld.Uri, bytesToSend);
 
                 answer = Encoding.ASCII.GetString(bytesResult);
 
@@ -603,7 +598,7 @@ namespace Navigator
 
                 UriBuilder urlBuld = new UriBuilder((string)url);
 
-                byte[] bytesResult = (byte[])wbClient.UploadData(urlBuld.Uri, bytesToSend);
+                byte[] bytesResult = wbClient.UploadData(urlBuld.Uri, bytesToSend);
 
                 answer = Encoding.ASCII.GetString(bytesResult);
 
@@ -612,7 +607,7 @@ namespace Navigator
                 if (answer.Contains("Runtime Error") || answer.Contains("Transient Error"))
                 {
                     result = new OperationResult(false);
-                    result.Message = splits[0].ToString();
+                    result.Message = splits[0];
                     return result;
                 }
                 else
@@ -696,7 +691,7 @@ namespace Navigator
                 WebClient wbClient = GetWebClient();
 
 
-                result = Encoding.ASCII.GetString(wbClient.DownloadData(url)).ToString();
+                result = Encoding.ASCII.GetString(wbClient.DownloadData(url));
 
                 if (result.Contains("Transient Error"))
                 {
@@ -747,8 +742,7 @@ namespace Navigator
                     zipSt.Write(uncompressedBytes, 0, uncompressedBytes.Length);
                 }
 
-                comp = new Byte[st.Length];
-                comp = (byte[])st.ToArray();
+                comp = st.ToArray();
             }
 
             return comp;
@@ -767,7 +761,7 @@ namespace Navigator
                 throw new ArgumentOutOfRangeException(nameof(uncompressedLength));
             }
 
-            byte[] uncomp = new byte[Convert.ToInt64(uncompressedLength)];
+            byte[] uncomp = new byte[uncompressedLength];
 
             Buffer.BlockCopy(compressedBytes, 0, uncomp, 0, Convert.ToInt32(uncompressedLength));
 
@@ -786,7 +780,7 @@ namespace Navigator
                 string url = (string)urlObject;
                 WebClient wbClient = GetWebClient();
 
-                string result = Encoding.ASCII.GetString(wbClient.DownloadData(url)).ToString();
+                string result = Encoding.ASCII.GetString(wbClient.DownloadData(url));
 
                 if (result.Contains("0x1A"))
                 {

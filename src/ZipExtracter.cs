@@ -34,14 +34,12 @@ namespace Navigator
             string rootPath = string.Empty;
             string path = string.Empty;
 
-            splitTable = new DataTable();
-            tempTable = new DataTable();
             // Copying filesTable and then clearing the rows keeps the column schema, so rows
             // imported from filesTable line up by column name. splitTable and tempTable therefore
             // have the same columns as the input, including FULL_FILE_PATH_, DECRYPT_MESSAGE and
             // STATUS_FLAG.
-            splitTable = (DataTable)filesTable.Copy();
-            tempTable = (DataTable)filesTable.Copy();
+            splitTable = filesTable.Copy();
+            tempTable = filesTable.Copy();
             // Create Auxillary Table
             tempTable.Rows.Clear();
             splitTable.Rows.Clear();
@@ -60,10 +58,9 @@ namespace Navigator
             {
                 for (int index = 0; index < filesTable.Rows.Count; index++)
                 {
-                    localFileTable = new DataTable();
                     // This is a fresh, empty table with the input schema for each archive. It
                     // holds the paths of the files unpacked from the current archive only.
-                    localFileTable = (DataTable)filesTable.Copy();
+                    localFileTable = filesTable.Copy();
 
                     localFileTable.Rows.Clear();
                     bool fileErrorOccured = false;
@@ -75,12 +72,12 @@ namespace Navigator
                     {
                         //get the file path from the row 
                         zipFilePath = filesTable.Rows[index]["FULL_FILE_PATH_"].ToString();
-                        string extensions = Convert.ToString(Path.GetExtension(zipFilePath));
+                        string extensions = Path.GetExtension(zipFilePath);
                         // The extension is cut off by length, not by Replace, so the same text
                         // appearing earlier in the path is left alone. For example,
                         // C:\in\a.zip.zip becomes C:\in\a.zip.
-                        string tempPath = Convert.ToString(zipFilePath.Substring(0, zipFilePath.Length - Convert.ToString(extensions).Length));
-                        string[] arr = tempPath.Split(Convert.ToChar(@"\"));
+                        string tempPath = zipFilePath.Substring(0, zipFilePath.Length - extensions.Length);
+                        string[] arr = tempPath.Split('\\');
                         // Each archive unpacks into a folder under rootPath named after the
                         // archive with its last extension removed. For example, archive a.b.zip
                         // with root D:\out gives D:\out\a.b.
@@ -88,7 +85,7 @@ namespace Navigator
                         // arr2 is split on dots, so its last element is the text after the final
                         // dot in the folder name. For D:\out\a.b, TableName later becomes "b". For
                         // a folder name with no dot, it becomes the whole folder name.
-                        string[] arr2 = arr[arr.Length - 1].Split(Convert.ToChar(@"."));
+                        string[] arr2 = arr[arr.Length - 1].Split('.');
                         // Leftovers from an earlier run are removed first, subfolders included,
                         // so files in the folder come only from this archive.
                         if (Directory.Exists(outputPath))
@@ -111,7 +108,7 @@ namespace Navigator
                         UnzipUtility.ZipFileName = zipFilePath;
                         UnzipUtility.UnZipFolderName = outputPath;
                         UnzipUtility.UnZip();
-                        localFileTable.TableName = arr2[arr2.Length - 1].ToString();
+                        localFileTable.TableName = arr2[arr2.Length - 1];
                         // Renaming the first column to FILE has no effect on the lookups below,
                         // because they read the path through index 0.
                         localFileTable.Columns[0].ColumnName = "FILE";
@@ -124,7 +121,7 @@ namespace Navigator
                         {
                             // The outer folder is remembered so it can be removed when the inner
                             // folder is missing.
-                            path = outputPath.ToString();
+                            path = outputPath;
 
                             outputPath = outputPath + @"\" + localFileTable.TableName;
                             if (Directory.Exists(outputPath))
@@ -137,7 +134,7 @@ namespace Navigator
                                     foreach (string fe in filess2)
                                     {
                                         localFileTable.NewRow();
-                                        localFileTable.Rows.Add(new object[] { fe.ToString() });
+                                        localFileTable.Rows.Add(new object[] { fe });
                                     }
 
                                     if (localFileTable.Rows.Count >= 1)
@@ -190,8 +187,7 @@ namespace Navigator
                                                 filesTable.Rows[index]["DECRYPT_MESSAGE"] = oResult.Message;
                                                 message.DisplayMessage = filesTable.Rows[index]["FULL_FILE_PATH_"].ToString() + " Message : " + oResult.Message;
                                                 filesTable.Rows[index]["STATUS_FLAG"] = DataTypes.StatusFlag.Failed;
-                                                DataRow dr = (DataRow)filesTable.Rows[index];
-                                                tempTable.ImportRow(dr);
+                                                tempTable.ImportRow(filesTable.Rows[index]);
                                                 tempTable.AcceptChanges();
                                                 string[] deletefiles = Directory.GetFiles(outputPath);
                                                 foreach (string file in deletefiles)
@@ -220,8 +216,7 @@ namespace Navigator
                                     filesTable.Rows[index]["DECRYPT_MESSAGE"] = oResult.Message;
                                     message.DisplayMessage = "Something went wrong while decompressing the file.";
                                     filesTable.Rows[index]["STATUS_FLAG"] = DataTypes.StatusFlag.Failed;
-                                    DataRow dr = (DataRow)filesTable.Rows[index];
-                                    tempTable.ImportRow(dr);
+                                    tempTable.ImportRow(filesTable.Rows[index]);
                                     tempTable.AcceptChanges();
                                 }
                             }
@@ -233,8 +228,7 @@ namespace Navigator
                                 filesTable.Rows[index]["DECRYPT_MESSAGE"] = oResult.Message;
                                 message.DisplayMessage = "Something went wrong while decompressing the file.";
                                 filesTable.Rows[index]["STATUS_FLAG"] = DataTypes.StatusFlag.Failed;
-                                DataRow dr = (DataRow)filesTable.Rows[index];
-                                tempTable.ImportRow(dr);
+                                tempTable.ImportRow(filesTable.Rows[index]);
                                 tempTable.AcceptChanges();
                                 // The outer folder is removed with whatever was unpacked into it.
                                 if (Directory.Exists(path))
@@ -248,7 +242,7 @@ namespace Navigator
                             foreach (string fe in files)//first files
                             {
                                 localFileTable.NewRow();
-                                localFileTable.Rows.Add(new object[] { fe.ToString() });
+                                localFileTable.Rows.Add(new object[] { fe });
                             }
 
                             if (localFileTable.Rows.Count >= 1)//first file
@@ -293,7 +287,7 @@ namespace Navigator
                                         string[] arrFileHeader = valueHeader.Split(new char[] { '}' }, StringSplitOptions.RemoveEmptyEntries);
                                         if (arrFileHeader.Length >= 3)
                                         {
-                                            senderInfo = Convert.ToString(GenericFunctions.RemoveSpecialChar(arrFileHeader[1])).Trim();
+                                            senderInfo = GenericFunctions.RemoveSpecialChar(arrFileHeader[1]).Trim();
                                             // An empty sender code is rejected. The check below
                                             // then runs as well, so an empty code also gets
                                             // whatever message that check produces.
@@ -342,8 +336,7 @@ namespace Navigator
                                 // archive.
                                 if (checkForHeader)
                                 {
-                                    DataRow dr = (DataRow)filesTable.Rows[index];
-                                    tempTable.ImportRow(dr);
+                                    tempTable.ImportRow(filesTable.Rows[index]);
                                     tempTable.AcceptChanges();
                                     //# start, Stop unzipping Process
                                     string[] deletefiles = Directory.GetFiles(outputPath);
@@ -381,8 +374,7 @@ namespace Navigator
                                         filesTable.Rows[index]["DECRYPT_MESSAGE"] = oResult.Message;
                                         message.DisplayMessage = filesTable.Rows[index]["FULL_FILE_PATH_"].ToString() + " Message : " + oResult.Message;
                                         filesTable.Rows[index]["STATUS_FLAG"] = DataTypes.StatusFlag.Failed;
-                                        DataRow dr = (DataRow)filesTable.Rows[index];
-                                        tempTable.ImportRow(dr);
+                                        tempTable.ImportRow(filesTable.Rows[index]);
                                         tempTable.AcceptChanges();
                                         string[] deletefiles = Directory.GetFiles(outputPath);
                                         foreach (string file in deletefiles)
@@ -432,8 +424,7 @@ namespace Navigator
                                         manager.LogsAddedMethod(null, new UsableEventArgs(message));
                                         localFileTable.Rows[count]["STATUS_FLAG"] = DataTypes.StatusFlag.Failed;
                                         ex = true;
-                                        DataRow dr = (DataRow)localFileTable.Rows[count];
-                                        tempTable.ImportRow(dr);
+                                        tempTable.ImportRow(localFileTable.Rows[count]);
                                         tempTable.AcceptChanges();
                                         ex = true;
                                         //# start, Stop Unzipping Proccess
@@ -506,14 +497,14 @@ namespace Navigator
                                             filecount++;
                                             try
                                             {
-                                                WriteInCompressedSplitedFile(DecompressionUtility, Convert.ToString(Path.GetFileName(fileName)), temp, Convert.ToString(Path.GetDirectoryName(fileName)), OutExtension, ref oResult);
+                                                WriteInCompressedSplitedFile(DecompressionUtility, Path.GetFileName(fileName), temp, Path.GetDirectoryName(fileName), OutExtension, ref oResult);
                                                 splitTable.NewRow();
                                                 // Each batch adds one row to splitTable and one to
                                                 // tempTable. Their FULL_FILE_PATH_ value is not set
                                                 // by this line, because the path goes into column 0.
-                                                splitTable.Rows.Add(new object[] { fileName.ToString() });
+                                                splitTable.Rows.Add(new object[] { fileName });
                                                 tempTable.NewRow();
-                                                tempTable.Rows.Add(new object[] { fileName.ToString() });
+                                                tempTable.Rows.Add(new object[] { fileName });
                                                 if (oResult.Success)
                                                 {
                                                     splitTable.Rows[splitTable.Rows.Count - 1]["DECRYPT_MESSAGE"] = "Resource file unzipped successfully";
@@ -549,8 +540,8 @@ namespace Navigator
                                 else
                                 {
                                     //non spliting
-                                    string fileContent = GenericFunctions.ReadFileData(Convert.ToString(fn));
-                                    string fileName = Convert.ToString(Path.GetFileName(fn));
+                                    string fileContent = GenericFunctions.ReadFileData(fn);
+                                    string fileName = Path.GetFileName(fn);
                                     try
                                     {
                                         // In non-split mode, the whole unpacked file is signed and
@@ -587,8 +578,7 @@ namespace Navigator
                                         manager.LogsAddedMethod(null, new UsableEventArgs(message));
                                         localFileTable.Rows[count]["STATUS_FLAG"] = DataTypes.StatusFlag.Failed;
                                         ex = true;
-                                        DataRow dr3 = (DataRow)localFileTable.Rows[count];
-                                        tempTable.ImportRow(dr3);
+                                        tempTable.ImportRow(localFileTable.Rows[count]);
                                         tempTable.AcceptChanges();
                                     }
                                 }
