@@ -45,16 +45,16 @@ namespace Navigator
         /// </summary>
         public void Download(string strMessageType)
         {
-            string strHostIP = string.Empty;
+            string strDownloadFolder = string.Empty;
             string strReceivedString = string.Empty;
             string strTempString = string.Empty;
             IOperationResult iOperationResult;
             string[] saArray;
             string strPath;
-            IOperationResult opeTrasactieresult;
+            IOperationResult fileResult;
             object[] oaFileInfo;
             byte[] data;
-            long longlength, longlastmodificationdate;
+            long longlength, envelopeLength;
             DateTime dt;
             string[] sa;
 
@@ -94,31 +94,31 @@ namespace Navigator
 
                     // The data request has the same fields as the list request, with the file name
                     // before the message type and no AutoMode field.
-                    opeTrasactieresult = Transceiver.SendReceive(SendReceiveType.DOWNLOAD_FILE, LicenseConstants.Instance.DownloadPortalURL + ";" + "Type" + ";" + LicenseConstants.Instance.EntityCode + ";" +
+                    fileResult = Transceiver.SendReceive(SendReceiveType.DOWNLOAD_FILE, LicenseConstants.Instance.DownloadPortalURL + ";" + "Type" + ";" + LicenseConstants.Instance.EntityCode + ";" +
                             (int)LicenseConstants.Instance.EntityType + ";" +
                             Configuration.Instance.InboxDateTicks + ";" +
                             sa[1] + ";" + strMessageType.Trim());
 
-                    if (opeTrasactieresult.Success)
+                    if (fileResult.Success)
                     {
                         // The reply is read as [buffer, file length, value for the envelope
                         // write]. The same buffer is written twice below: once from offset 0 with
                         // longlength, then from offset longlength with the third element.
-                        oaFileInfo = (object[])opeTrasactieresult.Obj;
+                        oaFileInfo = (object[])fileResult.Obj;
                         data = (byte[])oaFileInfo[0];
                         longlength = Convert.ToInt64(oaFileInfo[1]);
-                        longlastmodificationdate = Convert.ToInt64(oaFileInfo[2]);
+                        envelopeLength = Convert.ToInt64(oaFileInfo[2]);
                         // This string is used only to find the message type for the folder name.
                         // ASCII turns any byte above 127 into '?', while the file itself is
                         // written from the raw bytes.
                         strReceivedString = Encoding.ASCII.GetString(data);
-                        strHostIP = Configuration.Instance.DownloadFolder;
+                        strDownloadFolder = Configuration.Instance.DownloadFolder;
                         // The folder date comes from the ticks in the list entry, not from today
                         // or from InboxDateTicks.
                         dt = new DateTime(long.Parse(sa[0]));
 
                         // Path is DownloadFolder/yyyyMMdd/<type read from the content>.
-                        strTempString = GenericFunctions.GetFolderPath(strHostIP + Path.AltDirectorySeparatorChar + dt.ToString("yyyyMMdd") + Path.AltDirectorySeparatorChar + GenericFunctions.GetMessageType(strReceivedString));
+                        strTempString = GenericFunctions.GetFolderPath(strDownloadFolder + Path.AltDirectorySeparatorChar + dt.ToString("yyyyMMdd") + Path.AltDirectorySeparatorChar + GenericFunctions.GetMessageType(strReceivedString));
                         // Convert.ToInt32 throws OverflowException for lengths above int.MaxValue.
                         GenericFunctions.WriteFileData(strTempString + Path.DirectorySeparatorChar + sa[1], data, 0, Convert.ToInt32(longlength));
 
@@ -130,7 +130,7 @@ namespace Navigator
                         // The "_Envelope" suffix is inserted four characters from the end, so
                         // "ABC.xml" becomes "ABC_Envelope.xml". Names shorter than four characters
                         // make Insert throw.
-                        GenericFunctions.WriteFileData(strTempString + Path.DirectorySeparatorChar + sa[1].Insert(sa[1].Length - 4, "_Envelope"), data, Convert.ToInt32(longlength), Convert.ToInt32(longlastmodificationdate));
+                        GenericFunctions.WriteFileData(strTempString + Path.DirectorySeparatorChar + sa[1].Insert(sa[1].Length - 4, "_Envelope"), data, Convert.ToInt32(longlength), Convert.ToInt32(envelopeLength));
 
                         logsMessage = new LogsMessage();
                         logsMessage.DisplayMessage = "Envelope of file " + sa[1] + " downloaded successfully.";
@@ -147,7 +147,7 @@ namespace Navigator
                     else
                     {
                         logsMessage = new LogsMessage();
-                        logsMessage.DisplayMessage = opeTrasactieresult.Message.ToString() + " : " + sa[1];
+                        logsMessage.DisplayMessage = fileResult.Message.ToString() + " : " + sa[1];
                         logsMessage.LogMessageType = STPConstants.LogMessageType.Error;
                         WriteToLog(logsMessage);
                     }
@@ -202,8 +202,8 @@ namespace Navigator
                             Configuration.Instance.InboxDateTicks + ";" +
                             Convert.ToInt32(Configuration.Instance.AutoMode).ToString());
 
-                long Delv = Configuration.Instance.InboxDateTicks;
-                DateTime date = new DateTime(Delv);
+                long ticks = Configuration.Instance.InboxDateTicks;
+                DateTime date = new DateTime(ticks);
                 string dt1 = date.ToString("yyyy-MM-dd HH:mm:ss tt");
 
                 if (iOperationResult.Success)

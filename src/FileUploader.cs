@@ -19,7 +19,7 @@ namespace Navigator
         /// <summary>
         /// Message type of the file being uploaded.
         /// </summary>
-        string strFL;
+        string strFileMessageType;
 
         /// <summary>
         /// Retry Count.
@@ -50,9 +50,9 @@ namespace Navigator
         {
 
             // The compressor is made for each zipped file below.
-            XCeedCompressor UtilityClass = null;
+            XCeedCompressor compressor = null;
 
-            string InvoiceTxtPath;
+            string strSignFilePath;
             LogsMessage logMessage;
 
             try
@@ -73,9 +73,9 @@ namespace Navigator
                     // SplitFiles catches its own exceptions, so a split failure never stops this
                     // upload pass. Its output paths are built under UploadFolder and the listing
                     // below runs afterwards, so split results can be uploaded in the same pass.
-                    // InvoiceTxtPath is reset only here, once per pass; each CSV reassigns it
+                    // strSignFilePath is reset only here, once per pass; each CSV reassigns it
                     // below.
-                    InvoiceTxtPath = string.Empty;
+                    strSignFilePath = string.Empty;
 
                     // Get the files from configured folder
                     string[] strSplitEntites = Directory.GetFiles(Configuration.Instance.UploadFolder, LanguageResource.AllFileFormat);
@@ -129,10 +129,10 @@ namespace Navigator
                             }
                             else
                             {
-                                // Plain text files never pass through IsValidCSVFile, so strFL is
-                                // set here. Otherwise it would still hold the type of the previous
-                                // CSV.
-                                strFL = LanguageResource.FAILED;
+                                // Plain text files never pass through IsValidCSVFile, so
+                                // strFileMessageType is set here. Otherwise it would still hold
+                                // the type of the previous CSV.
+                                strFileMessageType = LanguageResource.FAILED;
                                 UploadFile(strFile, LanguageResource.FULLPATH);
                             }
                         }
@@ -167,10 +167,10 @@ namespace Navigator
                                     // GetSignFilePath returns an empty string on any failure,
                                     // which routes the CSV to the failure folder in the else
                                     // branch below.
-                                    InvoiceTxtPath = GetSignFilePath(strFile);
+                                    strSignFilePath = GetSignFilePath(strFile);
                                 }
 
-                                if (InvoiceTxtPath != null && InvoiceTxtPath != string.Empty)
+                                if (strSignFilePath != null && strSignFilePath != string.Empty)
                                 {
                                     // Zipping bundles the CSV and its signature into one file.
                                     // That file goes through the single-file branch of UploadFile.
@@ -178,7 +178,7 @@ namespace Navigator
                                     {
                                         string strZipFilePath = string.Empty;
                                         string strZipFileName = string.Empty;
-                                        UtilityClass = new XCeedCompressor();
+                                        compressor = new XCeedCompressor();
 
                                         // The staging folder is named after the CSV without its
                                         // extension and sits inside UploadFolder. The CSV and its
@@ -191,16 +191,16 @@ namespace Navigator
                                                 Path.GetFileNameWithoutExtension(strFile);    //New folder
 
                                         // Copy the file and its signature into the folder
-                                        MoveAndDeleteCsvFile(strZipFilePath, strFile, InvoiceTxtPath, false);
+                                        MoveAndDeleteCsvFile(strZipFilePath, strFile, strSignFilePath, false);
 
                                         //Adding files to the process
-                                        UtilityClass.AddFilesToProcess(strZipFilePath + ResourceStrings.ResourceStrings.TBvpeCfHS(4724) + Path.GetFileName(strFile));
-                                        UtilityClass.AddFilesToProcess(strZipFilePath + ResourceStrings.ResourceStrings.TBvpeCfHS(4730) + Path.GetFileName(InvoiceTxtPath));
+                                        compressor.AddFilesToProcess(strZipFilePath + ResourceStrings.ResourceStrings.TBvpeCfHS(4724) + Path.GetFileName(strFile));
+                                        compressor.AddFilesToProcess(strZipFilePath + ResourceStrings.ResourceStrings.TBvpeCfHS(4730) + Path.GetFileName(strSignFilePath));
                                         strZipFileName = strZipFilePath + LanguageResource.ZIP_EXT;
-                                        UtilityClass.ZipFileName = strZipFileName;
+                                        compressor.ZipFileName = strZipFileName;
 
-                                        UtilityClass.PreservePath = false;
-                                        UtilityClass.Zip();
+                                        compressor.PreservePath = false;
+                                        compressor.Zip();
                                         logMessage = new LogsMessage();
                                         logMessage.DisplayMessage = ResourceStrings.ResourceStrings.TBvpeCfHS(4748) + strZipFileName;
                                         logMessage.LogMessageType = LogMessageType.SUCCESS;
@@ -252,11 +252,11 @@ namespace Navigator
                                         }
                                         // A new compressor is made for every zipped file and
                                         // disposed once that file is finished.
-                                        if (UtilityClass != null)
+                                        if (compressor != null)
                                         {
-                                            UtilityClass.Dispose();
+                                            compressor.Dispose();
                                         }
-                                        UtilityClass = null;
+                                        compressor = null;
                                     }
                                     else if (GenericFunctions.GetFileSize(strFile) > (LicenseConstants.Instance.MaxFileSize * 1048576))
                                     {
@@ -305,7 +305,7 @@ namespace Navigator
                                     else
                                     {
                                         // Sends the CSV together with its verified signature file.
-                                        UploadFile(strFile, InvoiceTxtPath);
+                                        UploadFile(strFile, strSignFilePath);
                                     }
                                 }
                                 else
@@ -387,9 +387,9 @@ namespace Navigator
             finally
             {
                 // Disposes the compressor of a zip step that threw; a finished step disposed its own.
-                if (UtilityClass != null)
+                if (compressor != null)
                 {
-                    UtilityClass.Dispose();
+                    compressor.Dispose();
                 }
             }
         }
@@ -426,7 +426,7 @@ namespace Navigator
             try
             {
                 // Read line by line instead of In-Memory
-                strFL = string.Empty;
+                strFileMessageType = string.Empty;
 
                 // Loop until end of stream reached
                 while (sr.EndOfStream != true)
@@ -448,7 +448,7 @@ namespace Navigator
                             WriteToLog(logMessage);
                             return false;
                         }
-                        strFL = GenericFunctions.GetMessageType(strArrCSV[0]);
+                        strFileMessageType = GenericFunctions.GetMessageType(strArrCSV[0]);
                         strCSVTypes.Add(GenericFunctions.RemoveSpecialChar(strArrCSV[0]));
                         strCSVSenders.Add(GenericFunctions.RemoveSpecialChar(strArrCSV[1]));
                         strCSVReceivers.Add(GenericFunctions.RemoveSpecialChar(strArrCSV[2]));
@@ -495,8 +495,8 @@ namespace Navigator
 
                     // This test runs after every line, the first one included, so the header
                     // marker must be on the very first line read. A leading blank line, or any
-                    // other text there, leaves strFL empty and rejects the file.
-                    if (strFL.Equals(string.Empty))
+                    // other text there, leaves strFileMessageType empty and rejects the file.
+                    if (strFileMessageType.Equals(string.Empty))
                     {
                         logMessage = new LogsMessage();
                         logMessage.DisplayMessage = ResourceStrings.ResourceStrings.TBvpeCfHS(6518) + CSVPath;
@@ -728,7 +728,7 @@ namespace Navigator
 
                 foreach (string strSplitrule in strSplitrules)
                 {
-                    // This call also overwrites strFL.
+                    // This call also overwrites strFileMessageType.
                     if (IsValidCSVFile(strSplitrule))
                     {
                         // SpilFiles groups messages by key, and one output file is written per key
@@ -963,7 +963,7 @@ namespace Navigator
         }
 
         //method to upload the file
-        private void UploadFile(string strfilepath, string invoicepath)
+        private void UploadFile(string strfilepath, string strSignFilePath)
         {
             IOperationResult result = null;
             string msg = string.Empty;
@@ -979,11 +979,11 @@ namespace Navigator
             try
             {
                 #region send and recieve
-                // invoicepath is either a signature file path or one of the LanguageResource
-                // values passed by ProcessObject. This branch reads invoicepath as a file and puts
-                // both files and both sizes into the request. The other branch sends strfilepath
-                // alone to ZipUploadPortalURL.
-                if (invoicepath != ResourceStrings.ResourceStrings.TBvpeCfHS(9664))
+                // strSignFilePath is either a signature file path or one of the LanguageResource
+                // values passed by ProcessObject. This branch reads strSignFilePath as a file and
+                // puts both files and both sizes into the request. The other branch sends
+                // strfilepath alone to ZipUploadPortalURL.
+                if (strSignFilePath != ResourceStrings.ResourceStrings.TBvpeCfHS(9664))
                 {
                     // The two request builders differ only at the end. A matching ParentId appends
                     // the licence UserId after LanguageResource.ZIP_LICID; any other ParentId
@@ -992,22 +992,22 @@ namespace Navigator
                     {
                         msg = LicenseConstants.Instance.UploadPortalURL;
                         msg = msg + LanguageResource.ZIP_URL + LicenseConstants.Instance.EntityCode;
-                        msg = msg + ResourceStrings.ResourceStrings.TBvpeCfHS(9690) + strFL;
+                        msg = msg + ResourceStrings.ResourceStrings.TBvpeCfHS(9690) + strFileMessageType;
                         msg = string.Concat(new string[] { msg, ResourceStrings.ResourceStrings.TBvpeCfHS(9702),
                             Convert.ToInt32(LicenseConstants.Instance.EntityType).ToString(), LanguageResource.ZIP_FNAME, strfilepath });
                         msg = msg + LanguageResource.ZIP_LEN + GenericFunctions.GetFileSize(strfilepath).ToString();
-                        msg = msg + ResourceStrings.ResourceStrings.TBvpeCfHS(9738) + GenericFunctions.GetFileSize(invoicepath).ToString();
+                        msg = msg + ResourceStrings.ResourceStrings.TBvpeCfHS(9738) + GenericFunctions.GetFileSize(strSignFilePath).ToString();
                         msg = msg + LanguageResource.ZIP_LICID + LicenseConstants.Instance.UserId;
                     }
                     else
                     {
                         msg = LicenseConstants.Instance.UploadPortalURL;
                         msg = msg + LanguageResource.ZIP_URL + LicenseConstants.Instance.EntityCode;
-                        msg = msg + ResourceStrings.ResourceStrings.TBvpeCfHS(9772) + strFL;
+                        msg = msg + ResourceStrings.ResourceStrings.TBvpeCfHS(9772) + strFileMessageType;
                         msg = string.Concat(new string[] { msg, ResourceStrings.ResourceStrings.TBvpeCfHS(9784),
                             Convert.ToInt32(LicenseConstants.Instance.EntityType).ToString(), LanguageResource.ZIP_FNAME, strfilepath });
                         msg = msg + LanguageResource.ZIP_LEN + GenericFunctions.GetFileSize(strfilepath).ToString();
-                        msg = msg + ResourceStrings.ResourceStrings.TBvpeCfHS(9820) + GenericFunctions.GetFileSize(invoicepath).ToString();
+                        msg = msg + ResourceStrings.ResourceStrings.TBvpeCfHS(9820) + GenericFunctions.GetFileSize(strSignFilePath).ToString();
                         msg = msg + ResourceStrings.ResourceStrings.TBvpeCfHS(9832);
                     }
 
@@ -1032,7 +1032,7 @@ namespace Navigator
 
                     // Both files are read whole into memory. The limits in ProcessObject bound
                     // their size: 2 MB for text and zip files, MaxFileSize for a plain CSV.
-                    result = Transceiver.SendReceive(SendReceiveType.UPLOAD, new object[] { File.ReadAllBytes(strfilepath), File.ReadAllBytes(invoicepath), msg });
+                    result = Transceiver.SendReceive(SendReceiveType.UPLOAD, new object[] { File.ReadAllBytes(strfilepath), File.ReadAllBytes(strSignFilePath), msg });
                     if (result.Success)
                     {
                         // Write log and continue
@@ -1041,7 +1041,7 @@ namespace Navigator
                         logMessage.LogMessageType = LogMessageType.SUCCESS;
                         WriteToLog(logMessage);
 
-                        MoveAndDeleteCsvFile(successPath, strfilepath, invoicepath, false);
+                        MoveAndDeleteCsvFile(successPath, strfilepath, strSignFilePath, false);
                     }
                     else if (retryCount < 3)
                     {
@@ -1055,7 +1055,7 @@ namespace Navigator
                             ResourceStrings.ResourceStrings.TBvpeCfHS(10126), retryMessage);
                         retryCount++;
                         Thread.Sleep(1000);
-                        UploadFile(strfilepath, invoicepath);
+                        UploadFile(strfilepath, strSignFilePath);
                     }
                     else
                     {
@@ -1066,7 +1066,7 @@ namespace Navigator
                         logMessage.LogMessageType = LogMessageType.FAILURE;
                         WriteToLog(logMessage);
 
-                        MoveAndDeleteCsvFile(failurePath, strfilepath, invoicepath, true);
+                        MoveAndDeleteCsvFile(failurePath, strfilepath, strSignFilePath, true);
                     }
                 }
                 else
@@ -1128,7 +1128,7 @@ namespace Navigator
                         logMessage.LogMessageType = LogMessageType.SUCCESS;
                         WriteToLog(logMessage);
 
-                        MoveAndDeleteCsvFile(successPath, strfilepath, invoicepath, false);
+                        MoveAndDeleteCsvFile(successPath, strfilepath, strSignFilePath, false);
                     }
                     else if (result.Obj == null)
                     {
@@ -1142,7 +1142,7 @@ namespace Navigator
                         logMessage.LogMessageType = LogMessageType.FAILURE;
                         WriteToLog(logMessage);
 
-                        MoveAndDeleteCsvFile(failurePath, strfilepath, invoicepath, true);
+                        MoveAndDeleteCsvFile(failurePath, strfilepath, strSignFilePath, true);
                     }
                     else if (retryCount < 3)
                     {
@@ -1153,7 +1153,7 @@ namespace Navigator
                             ResourceStrings.ResourceStrings.TBvpeCfHS(10786), retryMessage);
                         Thread.Sleep(1000);
                         retryCount++;
-                        UploadFile(strfilepath, invoicepath);
+                        UploadFile(strfilepath, strSignFilePath);
                     }
                     else
                     {
@@ -1164,7 +1164,7 @@ namespace Navigator
                         logMessage.LogMessageType = LogMessageType.FAILURE;
                         WriteToLog(logMessage);
 
-                        MoveAndDeleteCsvFile(failurePath, strfilepath, invoicepath, true);
+                        MoveAndDeleteCsvFile(failurePath, strfilepath, strSignFilePath, true);
                     }
 
                 }
@@ -1187,13 +1187,13 @@ namespace Navigator
                 logMessage.MethodName = LanguageResource.METHODNAME12;
                 WriteErrorLog(logMessage);
                 //Move Failed files
-                MoveAndDeleteCsvFile(failurePath, strfilepath, invoicepath, true);
+                MoveAndDeleteCsvFile(failurePath, strfilepath, strSignFilePath, true);
             }
         }
 
 
         //Method for moving the file and its signature to the given folder
-        private void MoveAndDeleteCsvFile(string strFolder, string strfilepath, string invoicepath, bool isFailed)
+        private void MoveAndDeleteCsvFile(string strFolder, string strfilepath, string strSignFilePath, bool isFailed)
         {
             // Moves a file and its signature into strFolder, creating the folder if needed. With a
             // real signature path, both files are copied by content and each original is deleted
@@ -1208,7 +1208,7 @@ namespace Navigator
                 {
                     Directory.CreateDirectory(strFolder);
                 }
-                if (invoicepath != ResourceStrings.ResourceStrings.TBvpeCfHS(11070))
+                if (strSignFilePath != ResourceStrings.ResourceStrings.TBvpeCfHS(11070))
                 {
                     strData = GenericFunctions.ReadFileData(strfilepath);
                     // An empty file is neither copied nor deleted, and its signature then stays in
@@ -1229,18 +1229,18 @@ namespace Navigator
                         logMessage.LogMessageType = isFailed ? LogMessageType.FAILURE : LogMessageType.SUCCESS;
                         WriteToLog(logMessage);
 
-                        strData = GenericFunctions.ReadFileData(invoicepath);
+                        strData = GenericFunctions.ReadFileData(strSignFilePath);
                         if (strData != string.Empty)
                         {
                             // The signature is handled only after the main file has been copied.
                             isWritten = GenericFunctions.WriteFileData(strFolder + ResourceStrings.ResourceStrings.TBvpeCfHS(11172) +
-                                                                       GenericFunctions.GetFileName(invoicepath), strData);
-                            if (isWritten && File.Exists(invoicepath))
+                                                                       GenericFunctions.GetFileName(strSignFilePath), strData);
+                            if (isWritten && File.Exists(strSignFilePath))
                             {
-                                File.Delete(invoicepath);
+                                File.Delete(strSignFilePath);
                             }
                             logMessage = new LogsMessage();
-                            logMessage.DisplayMessage = ResourceStrings.ResourceStrings.TBvpeCfHS(11178) + invoicepath +
+                            logMessage.DisplayMessage = ResourceStrings.ResourceStrings.TBvpeCfHS(11178) + strSignFilePath +
                                                         ResourceStrings.ResourceStrings.TBvpeCfHS(11202) + strFolder;
                             logMessage.LogMessageType = isFailed ? LogMessageType.FAILURE : LogMessageType.SUCCESS;
                             WriteToLog(logMessage);

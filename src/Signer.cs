@@ -39,8 +39,8 @@ namespace Navigator
         /// <returns>Operation result containing the success flag and message if any error occurs</returns>
         public IOperationResult Sign(DataTable filesTable, string outputPath, Manager manager)
         {
-            XCeedCompressor XCeedCompressor = new XCeedCompressor();
-            XCeedCompressor.PreservePath = false;
+            XCeedCompressor compressor = new XCeedCompressor();
+            compressor.PreservePath = false;
             LogsMessage logMessage = new LogsMessage();
             logMessage.LogMessageType = Navigator.Common.STPConstants.LogMessageType.Information;
             OperationResult result = new OperationResult(true);
@@ -123,7 +123,7 @@ namespace Navigator
 
                             try
                             {
-                                this.SignFile(XCeedCompressor, Path.GetFileName(filePath), signatureFileContent, Path.GetDirectoryName(filePath), ref result);
+                                this.SignFile(compressor, Path.GetFileName(filePath), signatureFileContent, Path.GetDirectoryName(filePath), ref result);
 
                             }
                             catch (Exception ex)
@@ -142,7 +142,7 @@ namespace Navigator
                     {
                         string signatureFileContent = GenericFunctions.ReadFileData(inputFilePath);
                         string signatureFilePath = Path.GetFileName(inputFilePath);
-                        SignFile(XCeedCompressor, signatureFilePath, signatureFileContent, outputPath, ref result);
+                        SignFile(compressor, signatureFilePath, signatureFileContent, outputPath, ref result);
 
                     }
                     catch (Exception ex)
@@ -176,8 +176,8 @@ namespace Navigator
             {
                 // The name comes from the last segment of outputPath. For example, C:\Out\Batch
                 // gives C:\Out\Batch\Batch_<yyyy-MM-dd_HHmmss>_Package.ibsz.
-                XCeedCompressor.ZipFileName = outputPath + @"\" + outputPath.Remove(0, outputPath.LastIndexOf(@"\") + 1) + "_" + DateTime.Now.ToString("yyyy-MM-dd_HHmmss") + "_Package.ibsz";
-                XCeedCompressor.Zip();
+                compressor.ZipFileName = outputPath + @"\" + outputPath.Remove(0, outputPath.LastIndexOf(@"\") + 1) + "_" + DateTime.Now.ToString("yyyy-MM-dd_HHmmss") + "_Package.ibsz";
+                compressor.Zip();
             }
 
             if (errorOccured)
@@ -190,23 +190,23 @@ namespace Navigator
             {
                 result.Success = true;
             }
-            if (XCeedCompressor != null)
+            if (compressor != null)
             {
-                XCeedCompressor.Dispose();
+                compressor.Dispose();
             }
-            XCeedCompressor = null;
+            compressor = null;
             return result;
         }
 
         /// <summary>
         /// Method to Sign the file with Signature Library
         /// </summary>
-        /// <param name="XCeedCompressor">Compressor to which the written files are added</param>
+        /// <param name="compressor">Compressor to which the written files are added</param>
         /// <param name="filePath">Name of the target file to be written</param>
         /// <param name="signatureFileContent">Content which is to be signed and verified</param>
         /// <param name="outputPath">Directory where the result files will be placed</param>
         /// <param name="result">Operation resuly object to which the message will be related</param>
-        private void SignFile(XCeedCompressor XCeedCompressor, string filePath, string signatureFileContent, string outputPath, ref OperationResult result)
+        private void SignFile(XCeedCompressor compressor, string filePath, string signatureFileContent, string outputPath, ref OperationResult result)
         {
             string gln = string.Empty;
             string returnMessage = string.Empty;
@@ -263,7 +263,7 @@ namespace Navigator
             }
             // Added to the zip only after the write succeeds. The signature file is added the same
             // way after its own write.
-            XCeedCompressor.AddFilesToProcess(filePath);
+            compressor.AddFilesToProcess(filePath);
 
             string signatureFilePath = GenericFunctions.GetDownloadSignatureFilePath(filePath);
             try
@@ -276,7 +276,7 @@ namespace Navigator
                 result.Message = ex.Message;
                 return;
             }
-            XCeedCompressor.AddFilesToProcess(signatureFilePath);
+            compressor.AddFilesToProcess(signatureFilePath);
 
             result.Success = true;
             result.Message = "File signed successfully";

@@ -98,7 +98,7 @@ namespace Navigator
                         break;
 
                     case SendReceiveType.DOWNLOAD_598:
-                        result = TwentyFive98DownLoad(parameters[0]);
+                        result = Download598(parameters[0]);
                         break;
 
                     case SendReceiveType.ZIPDOWNLOAD:
@@ -455,7 +455,7 @@ namespace Navigator
             }
         }
 
-        private static IOperationResult TwentyFive98DownLoad(object url)
+        private static IOperationResult Download598(object url)
         {
             string urlString;
 

@@ -28,7 +28,7 @@ namespace Navigator
             DataTable tempTable = null;
             DataTable splitTable = null;
             string extension = string.Empty;
-            XCeedCompressor DecompressionUtility = null;
+            XCeedCompressor CompressionUtility = null;
             XCeedCompressor UnzipUtility = null;
             string zipFilePath = string.Empty;
             string rootPath = string.Empty;
@@ -103,7 +103,7 @@ namespace Navigator
                         // Create Compression Utility: each archive queues its signed files on a
                         // compressor of its own, so a refused archive's files never reach a later
                         // archive's package.
-                        DecompressionUtility = new XCeedCompressor();
+                        CompressionUtility = new XCeedCompressor();
                         UnzipUtility = new XCeedCompressor();
                         UnzipUtility.ZipFileName = zipFilePath;
                         UnzipUtility.UnZipFolderName = outputPath;
@@ -126,12 +126,12 @@ namespace Navigator
                             outputPath = outputPath + @"\" + localFileTable.TableName;
                             if (Directory.Exists(outputPath))
                             {
-                                string[] filess2 = Directory.GetFiles(outputPath);
+                                string[] innerFiles = Directory.GetFiles(outputPath);
                                 // The null test comes after Length, so it can never guard
                                 // anything. GetFiles returns an array, possibly empty.
-                                if (filess2.Length != 0 && filess2 != null)
+                                if (innerFiles.Length != 0 && innerFiles != null)
                                 {
-                                    foreach (string fe in filess2)
+                                    foreach (string fe in innerFiles)
                                     {
                                         localFileTable.NewRow();
                                         localFileTable.Rows.Add(new object[] { fe });
@@ -178,8 +178,8 @@ namespace Navigator
                                         // condition check.
                                         for (int count = 1; count < localFileTable.Rows.Count; count++)
                                         {
-                                            string Fname = Path.GetExtension(localFileTable.Rows[count][0].ToString());
-                                            if (extension != Fname)
+                                            string fileExtension = Path.GetExtension(localFileTable.Rows[count][0].ToString());
+                                            if (extension != fileExtension)
                                             {
                                                 oResult.Success = false;
                                                 oResult.Message = "More than one resource present in package";
@@ -497,7 +497,7 @@ namespace Navigator
                                             filecount++;
                                             try
                                             {
-                                                WriteInCompressedSplitedFile(DecompressionUtility, Path.GetFileName(fileName), temp, Path.GetDirectoryName(fileName), OutExtension, ref oResult);
+                                                WriteInCompressedSplitedFile(CompressionUtility, Path.GetFileName(fileName), temp, Path.GetDirectoryName(fileName), OutExtension, ref oResult);
                                                 splitTable.NewRow();
                                                 // Each batch adds one row to splitTable and one to
                                                 // tempTable. Their FULL_FILE_PATH_ value is not set
@@ -546,7 +546,7 @@ namespace Navigator
                                     {
                                         // In non-split mode, the whole unpacked file is signed and
                                         // written back under the same folder with OutExtension.
-                                        WriteInCompressedSplitedFile(DecompressionUtility, fileName, fileContent, outputPath, OutExtension, ref oResult);
+                                        WriteInCompressedSplitedFile(CompressionUtility, fileName, fileContent, outputPath, OutExtension, ref oResult);
                                         if (oResult.Success)
                                         {
                                             localFileTable.Rows[count]["DECRYPT_MESSAGE"] = "Resource file unzipped successfully";
@@ -628,16 +628,16 @@ namespace Navigator
                                 if (!ex)
                                 {
                                     string zipPath = outputPath + "Output.zip";
-                                    DecompressionUtility.ZipFileName = zipPath;
+                                    CompressionUtility.ZipFileName = zipPath;
                                     // Entries are stored without folder paths, so the archive
                                     // holds the signed files and signatures flat.
-                                    DecompressionUtility.PreservePath = false;
+                                    CompressionUtility.PreservePath = false;
                                     if (File.Exists(zipPath))
                                     {
                                         File.Delete(zipPath);
                                     }
                                     // This zips every file queued for this archive.
-                                    DecompressionUtility.Zip();
+                                    CompressionUtility.Zip();
 
                                     //delete the files located in outputpath
                                     foreach (string fe in Directory.GetFiles(outputPath))
@@ -675,7 +675,7 @@ namespace Navigator
             }
             finally
             {
-                DecompressionUtility = null;
+                CompressionUtility = null;
                 UnzipUtility = null;
             }
 
@@ -691,7 +691,7 @@ namespace Navigator
         /// pre-rename file and its signature are removed. Results are reported through oResult
         /// only.
         /// </summary>
-        void WriteInCompressedSplitedFile(XCeedCompressor _xCeedCompressor,string fileName, string fileContent, string outputPath, string OutExtension, ref OperationResult oResult)
+        void WriteInCompressedSplitedFile(XCeedCompressor compressor,string fileName, string fileContent, string outputPath, string OutExtension, ref OperationResult oResult)
         {
             string signature = string.Empty;
             string originalFileName = fileName;
@@ -719,7 +719,7 @@ namespace Navigator
 
                 // The data file is queued only after it has been written, so a failed write leaves
                 // nothing queued.
-                _xCeedCompressor.AddFilesToProcess(fileName);
+                compressor.AddFilesToProcess(fileName);
 
                 string signatureFilePath = Navigator.Common.GenericFunctions.GetDownloadSignatureFilePath(fileName);
                 try
@@ -735,7 +735,7 @@ namespace Navigator
 
                 // The signature file is queued right after the data file, so each signed output is
                 // zipped together with its signature.
-                _xCeedCompressor.AddFilesToProcess(signatureFilePath);
+                compressor.AddFilesToProcess(signatureFilePath);
                 oResult.Success = true;
                 oResult.Message = "File signed successfully";
 
