@@ -51,7 +51,7 @@ namespace Navigator
                         ResourceStrings.ResourceStrings.TBvpeCfHS(3414),
                         Common.Configuration.Instance.InboxDateTicks,
                         ResourceStrings.ResourceStrings.TBvpeCfHS(3426),
-                        folderName.ToString().Trim(),
+                        folderName.Trim(),
                         ResourceStrings.ResourceStrings.TBvpeCfHS(3438),
                         Convert.ToInt32(Common.Configuration.Instance.AutoMode).ToString()
                     })
@@ -98,7 +98,7 @@ namespace Navigator
                     DateTime fileTime = new DateTime(long.Parse(fileId));
                     // The wait of DownloadTimer milliseconds applies before every request, retries
                     // included.
-                    System.Threading.Thread.Sleep(Convert.ToInt32(Common.LicenseConstants.Instance.DownloadTimer));
+                    System.Threading.Thread.Sleep(Common.LicenseConstants.Instance.DownloadTimer);
 
                     global::Common.IOperationResult fileResult = Transceiver.SendReceive(SendReceiveType.ZIPDOWNLOAD, new object[]
                         {
@@ -108,7 +108,7 @@ namespace Navigator
                                 ResourceStrings.ResourceStrings.TBvpeCfHS(3462),
                                 Common.LicenseConstants.Instance.EntityCode,
                                 ResourceStrings.ResourceStrings.TBvpeCfHS(3472),
-                                folderName.ToString().Trim(),
+                                folderName.Trim(),
                                 ResourceStrings.ResourceStrings.TBvpeCfHS(3484),
                                 Convert.ToInt32(Common.LicenseConstants.Instance.EntityType),
                                 ResourceStrings.ResourceStrings.TBvpeCfHS(3496),
@@ -159,14 +159,14 @@ namespace Navigator
                         {
                             folderPath,
                             System.IO.Path.DirectorySeparatorChar,
-                            folderName.ToString().Trim(),
+                            folderName.Trim(),
                             ResourceStrings.ResourceStrings.TBvpeCfHS(3556),
                             DateTime.Now.ToString(ResourceStrings.ResourceStrings.TBvpeCfHS(3562)),
                             ResourceStrings.ResourceStrings.TBvpeCfHS(3602)
                         });
 
-                    // Sizes above int.MaxValue make int.Parse throw OverflowException.
-                    Common.GenericFunctions.WriteFileData(filePath, data, int.Parse(fileSize.ToString()), int.Parse(dataReadLength.ToString()));
+                    // Sizes above int.MaxValue make Convert.ToInt32 throw OverflowException.
+                    Common.GenericFunctions.WriteFileData(filePath, data, Convert.ToInt32(fileSize), Convert.ToInt32(dataReadLength));
 
                     LogsMessage log = new LogsMessage();
                     log.DisplayMessage = ResourceStrings.ResourceStrings.TBvpeCfHS(3614) + filePath + ResourceStrings.ResourceStrings.TBvpeCfHS(3636);
@@ -191,7 +191,7 @@ namespace Navigator
                                     ResourceStrings.ResourceStrings.TBvpeCfHS(3696),
                                     Convert.ToInt32(Common.LicenseConstants.Instance.EntityType),
                                     ResourceStrings.ResourceStrings.TBvpeCfHS(3708),
-                                    folderName.ToString().Trim(),
+                                    folderName.Trim(),
                                     ResourceStrings.ResourceStrings.TBvpeCfHS(3728),
                                     fileIdList
                                 })
@@ -219,7 +219,7 @@ namespace Navigator
                                             ResourceStrings.ResourceStrings.TBvpeCfHS(3804),
                                             Convert.ToInt32(Common.LicenseConstants.Instance.EntityType),
                                             ResourceStrings.ResourceStrings.TBvpeCfHS(3816),
-                                            folderName.ToString().Trim(),
+                                            folderName.Trim(),
                                             ResourceStrings.ResourceStrings.TBvpeCfHS(3836),
                                             parts[part - 1]
                                         })
@@ -246,7 +246,7 @@ namespace Navigator
                                             ResourceStrings.ResourceStrings.TBvpeCfHS(3750),
                                             Convert.ToInt32(Common.LicenseConstants.Instance.EntityType),
                                             ResourceStrings.ResourceStrings.TBvpeCfHS(3762),
-                                            folderName.ToString().Trim(),
+                                            folderName.Trim(),
                                             ResourceStrings.ResourceStrings.TBvpeCfHS(3782),
                                             parts[part - 1]
                                         })
